@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class UIScrollBounds : MonoBehaviour 
+{
+    public UIWrapContent wrapContent;
+    public UIScrollView scrollView;
+
+    void Start()
+    {
+        UIWidget widget = gameObject.GetComponent<UIWidget>();
+        if (widget == null)
+            widget = gameObject.AddComponent<UIWidget>();
+
+        int index = 0;
+        if (wrapContent.minIndex != 0)
+        {
+            index = wrapContent.minIndex;
+        }
+        else
+        {
+            index = wrapContent.maxIndex;
+        }
+
+        if (scrollView.movement == UIScrollView.Movement.Vertical)
+        {
+            widget.height = wrapContent.itemSize * (Mathf.Abs(index) + 1);
+            widget.pivot = UIWidget.Pivot.Top;
+        }
+        else if (scrollView.movement == UIScrollView.Movement.Horizontal)
+        {
+            widget.width = wrapContent.itemSize * (Mathf.Abs(index) + 1);
+            widget.pivot = UIWidget.Pivot.Left;
+        }
+
+        transform.localPosition = new Vector3(0f, wrapContent.itemSize / 2f, 0f);
+    }
+}
