@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DrasaLia;
 
 public class AbilityMgr {
 	private Character _owner;

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Stage;
-using Shared;
 
 /// <summary>
 /// Account popup: a list of accumulated relic bonuses, rebirth gold bonus and commander bonus, with

@@ -377,7 +377,12 @@ public class ResourceMgr : DontDestroySingleton<ResourceMgr>
 		return gameObject;
 	}
 
-	public static void DestroyGameObj(GameObject gameObj, float delaySec)
+	public static GameObject InstantiateGameObj(UnityEngine.Object obj)
+	{
+		return InstantiateGameObj(obj, Vector3.zero, Quaternion.identity);
+	}
+
+	public static void DestroyGameObj(GameObject gameObj, float delaySec = 0f)
 	{
 		UnityEngine.Object.Destroy(gameObj, delaySec);
 	}

@@ -240,8 +240,8 @@ public class BattleReadyState : BattleStateMachine
                 AddCharacter(newTeamCharId, i);
             }
         }
-        // Passive and support-action abilities are rebuilt only after every slot is settled, since
-        // ClearAllAblityMgr wiped all of them at the start.
+        // Abilities are rebuilt only after every slot is settled, since ClearAllAblityMgr wiped all
+        // of them at the start.
         RefreshAblitiy();
         // The reload flag is one-shot: cleared here so later rebuilds keep unchanged characters
         // and only reset their status.
@@ -282,14 +282,14 @@ public class BattleReadyState : BattleStateMachine
 
             if (team != null)
             {
-                // Only the passive and support-action points are rebuilt here; turn-start
-                // abilities are refreshed by the turn-start state each turn.
-                team.RefreshAbility(SkillApplyPoint.kPassive | SkillApplyPoint.kSupportAction);
+                // Always and battle-long skills and the turn skill (kAttack/kAttacked) are rebuilt;
+                // turn-start, initial-attack and hp-change points are refreshed when they happen.
+                team.RefreshAbility(SkillApplyPoint.kAlways | SkillApplyPoint.kBattle | SkillApplyPoint.kAttack | SkillApplyPoint.kAttacked);
                 team.RefreshBattleStatusUi();
             }
             if (enemy != null)
             {
-                enemy.RefreshAbility(SkillApplyPoint.kPassive | SkillApplyPoint.kSupportAction);
+                enemy.RefreshAbility(SkillApplyPoint.kAlways | SkillApplyPoint.kBattle | SkillApplyPoint.kAttack | SkillApplyPoint.kAttacked);
                 enemy.RefreshBattleStatusUi();
             }
         }

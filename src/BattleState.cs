@@ -73,13 +73,13 @@ public class BattleState : BattleStateMachine
                 _atkOderList.Add(enemy);
             }
         }
-        // Descending speed using the battle-start value: speeds 12, 30, 12 give the order 30, then
+        // Descending speed counting always-on skills: speeds 12, 30, 12 give the order 30, then
         // the two 12s in either order.
         _atkOderList.Sort((Character left, Character right) =>
         {
             // 素早さが大きいほうを前に
-            int leftSpd = left.GetStatusValue(StatusIndex.Speed, SkillApplyPoint.kBattleStart);
-            int rightSpd = right.GetStatusValue(StatusIndex.Speed, SkillApplyPoint.kBattleStart);
+            int leftSpd = left.GetStatusValue(StatusIndex.Speed, SkillApplyPoint.kAlways);
+            int rightSpd = right.GetStatusValue(StatusIndex.Speed, SkillApplyPoint.kAlways);
             if (leftSpd > rightSpd)
             {
                 return -1;

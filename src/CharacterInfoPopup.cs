@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using EazyTools.SoundManager;
 
 /// <summary>
 /// Popup showing one character in four tabs (info, ability, costume, story); _panelUis, _panelTabs

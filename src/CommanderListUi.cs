@@ -128,7 +128,7 @@ public class CommanderListUi : MonoBehaviour
         // The effect grows linearly, e.g. value 50 at level 4 shows 200.
         long calcIncrease = _resData._value * _currLv;
         string valueCalcNumber = MathFunc.CalcNumber(calcIncrease);
-        if (_resData._goldFuncType == CommanderGoldFunc.Increase) 
+        if (_resData._goldFuncType == CommanderFunctionType.None) 
         {
             if(_resData._functionType == CommanderFunctionType.CommanderAtk) 
             {

@@ -202,7 +202,7 @@ public class CommonUtil
         return langType;
     }
 
-    public static void AddDamageLabelEffect(string prefabName, string value, Transform ownerTf)
+    public static void AddDamageLabelEffect(string prefabName, string value, Transform ownerTf = null)
     {
         DontDestroySingleton<GameMgr>.Instance.labelEffectMgr.ShowLabelEffect(prefabName, value, ownerTf);
     }

@@ -102,7 +102,7 @@ public class DropItem : MonoBehaviour
             long resultGold = 0;
             UsePointType itemType = UsePointType.Etc;
 
-            if (_type == DropItemType.kDestroy)
+            if (_type == DropItemType.Death)
             {
                 resultGold = DontDestroySingleton<GameMgr>.Instance.gameInfo.GetGoldByEnemyKill();
                 itemType = UsePointType.EnemyKill;

@@ -63,7 +63,7 @@ public class FormationEditPopup : Popup
             _formationBuffStatUis.Add(buffStatUiObj.GetComponent<FormationBuffStatUi>());
         }
 
-        // _selectPlacement is used as the team index for Adventure and three-team placements and
+        // _selectPlacement is used as the team index for Stage and three-team placements and
         // ignored for Dungeon.
         _selectedTeamIdx = _popupData._selectPlacement;
 
@@ -76,7 +76,7 @@ public class FormationEditPopup : Popup
     private void UpdateUi()
     {
         List<int> placement = null;
-        if (_popupData._battleType == BattleType.Adventure)
+        if (_popupData._battleType == BattleType.Stage)
         {
             placement = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetPlacementCharacterList(_selectedTeamIdx);
         }
@@ -266,9 +266,9 @@ public class FormationEditPopup : Popup
     {
         base.Hide();
 
-        // Hiding always reopens the team editor matching the battle type; only Adventure passes
+        // Hiding always reopens the team editor matching the battle type; only Stage passes
         // the popup data back.
-        if (_popupData._battleType == BattleType.Adventure)
+        if (_popupData._battleType == BattleType.Stage)
         {
             DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.TeamEditPopup, PopupBtType.kNoBtn, _popupData, null);
         }

@@ -1,5 +1,3 @@
-using CitrusFramework;
-using CitrusFramework.EventSystems;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -75,7 +75,7 @@ public class GameScene : MonoBehaviour
     void ChangeBgSprite()
     {
         Sprite sprite = null;
-        if (DontDestroySingleton<GameMgr>.Instance.gameInfo.battleType == eBattleType.kStage)
+        if (DontDestroySingleton<GameMgr>.Instance.gameInfo.battleType == BattleType.Stage)
         {
             int stageIdx = DontDestroySingleton<GameMgr>.Instance.gameInfo.stageInfo.stageData._currStageIndex;
             int curElementIdx = CommonUtil.CalcElementIdxByStage(stageIdx);

@@ -1,11 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleJSON;
-using Stage;
-using Data;
 using Res;
-using Shared;
 
 /// <summary>
 /// 게임 UI 컨트롤러
@@ -64,14 +60,14 @@ public class GameUiCtrl : IUiCtrl
         var battleType = GameMgr.Instance.gameInfo.battleType;
         // Returning to a normal stage from a non-normal battle opens the dungeon tab; every other
         // case opens the teammate tab. Passing true selects the tab toggle without a click sound.
-        if (battleType == BattleType.NORMAL && GameMgr.Instance.gameInfo.prevBattleType != BattleType.NORMAL)
+        if (battleType == BattleType.Stage && GameMgr.Instance.gameInfo.prevBattleType != BattleType.Stage)
             DungeonButton(true);
         else
             TeammateButton(true);
 
         // Outside normal battles the manual start button is hidden and the dungeon list popup is
         // shown instead.
-        if (battleType != BattleType.NORMAL)
+        if (battleType != BattleType.Stage)
         {
             NGUITools.SetActiveSelf(_battleStartBt, false);
             PopupManager.Instance.ShowPopup(PopupType.DungeonBattleListPopup, PopupBtType.kOk, null, null);
@@ -182,7 +178,7 @@ public class GameUiCtrl : IUiCtrl
 
     private void UpdateStageUi(BattleType battleType, int resId)
     {
-        if (battleType == BattleType.NORMAL)
+        if (battleType == BattleType.Stage)
         {
             _stageLb.text = string.Format("Stage {0}", resId.ToString());
         }

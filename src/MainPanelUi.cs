@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
-using SimpleJSON;
 
 /// <summary>
 /// 메인메뉴 UI

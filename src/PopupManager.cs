@@ -48,7 +48,7 @@ public class MsgIconPopupData : PopupData
     #endregion
     
     #region Methods
-    public MsgIconPopupData(string spName, string content, string title)
+    public MsgIconPopupData(string spName, string content, string title = null)
     {
         _spName = spName;
         _title = title;
@@ -354,7 +354,7 @@ public class PopupManager : DontDestroySingleton<PopupManager>
     /// Returns the index to pass to ForceHidePopup. For the connecting popup the returned index is
     /// not registered and the counter does not advance, so it matches the next popup's index.
     /// </summary>
-    public int ShowPopup(PopupType type, PopupBtType dialogType, PopupData popupData,
+    public int ShowPopup(PopupType type, PopupBtType dialogType, PopupData popupData = null,
                         Action<BtResultType, object> finishCb = null)
     {
         if (_attachTrans == null)

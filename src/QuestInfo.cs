@@ -97,7 +97,7 @@ public class QuestInfo
 
     public string TranslateSaveData()
     {
-        return PlayerPrefsSerializer.Encode<QuestsData>(_questsData);
+        return PlayerPrefsSerializer.Encode(_questsData);
     }
 
     public void SyncClouadData(string cloudData)

@@ -84,7 +84,7 @@ public class RelicInfo
 
     public string TranslateSaveData()
     {
-        return PlayerPrefsSerializer.Encode<RelicData>(_relicData);
+        return PlayerPrefsSerializer.Encode(_relicData);
     }
 
     public void SyncClouadData(string cloudData)

@@ -340,10 +340,10 @@ public class ShopListUi : MonoBehaviour
                 desc    = string.Format( "{0} {1}({2})\n", ResourceMgr.GetCapt( costumeRes._nameCaptId ), ResourceMgr.GetCapt( "costume_piece" ), ResourceMgr.GetCapt( charRes._nameCaptId ) );
                 desc    += string.Format( ResourceMgr.GetCapt( "ads_reward_desc" ), MathFunc.CalcNumber( val ) );
 
-                CharacterData   data            = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData( costumeRes._charId );
-                if( data != null )
+                CharacterData   charData        = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData( costumeRes._charId );
+                if( charData != null )
                 {
-                    desc                        += string.Format( "\n{0} : {1}", ResourceMgr.GetCapt( "costume_piece_count" ), data.GetCostumePieceCount( costumeId ) );
+                    desc                        += string.Format( "\n{0} : {1}", ResourceMgr.GetCapt( "costume_piece_count" ), charData.GetCostumePieceCount( costumeId ) );
                 }
             }
             else if( _resData._productType == ShopProductType.Emblem )

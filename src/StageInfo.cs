@@ -137,7 +137,7 @@ public class StageInfo
 
     public string TranslateSaveData()
     {
-        return PlayerPrefsSerializer.Encode<StageData>(_stageData);
+        return PlayerPrefsSerializer.Encode(_stageData);
     }
 
     public void SyncClouadData(string cloudData)

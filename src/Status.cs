@@ -56,7 +56,7 @@ public class Status
                 applyPerValue += emblemData.GetStatus(index);
             }
         }
-        else if (DontDestroySingleton<GameMgr>.Instance.gameInfo.battleType == eBattleType.kStage)
+        else if (DontDestroySingleton<GameMgr>.Instance.gameInfo.battleType == BattleType.Stage)
         {
             // 해당 공격력 % 만큼 추가된 스탯 추가
             if (index == StatusIndex.Attack && lv >= ConstHelper.kAtkMutipleStage)

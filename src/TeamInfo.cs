@@ -361,11 +361,11 @@ public class TeamInfo {
     }
 
     /// <summary>
-    /// Dungeon3Battle picks the team by the current dungeon step; any other non-main type falls to
+    /// Dungeon3Battle picks the team by the current dungeon step; any other non-stage type falls to
     /// the single dungeon team.
     /// </summary>
     public List<int> GetPlacementCharactersByBattleType() {
-        if ( _owner.battleType == BattleType.MainBattle ) {
+        if ( _owner.battleType == BattleType.Stage ) {
             return _teamData.GetPlacementCharacterList( _teamData._currPlacementIdx );
         } else if ( _owner.battleType == BattleType.Dungeon3Battle ) {
             return threeTeamPlacements[_owner.dungeonEnemyInfo.currStep]._placementCharacterList;
@@ -375,13 +375,13 @@ public class TeamInfo {
     }
 
     public bool ConstrainsCharactersByBattleType( BattleType battleType, int charId ) {
-        if ( battleType == BattleType.MainBattle ) {
+        if ( battleType == BattleType.Stage ) {
             return _teamData.GetPlacementCharacterList( _teamData._currPlacementIdx ).Contains( charId );
         } else if ( battleType == BattleType.Dungeon ) {
             return _teamData._dungeonPlacements.Contains( charId );
         }
 
-        // Any type other than MainBattle and Dungeon checks all three teams.
+        // Any type other than Stage and Dungeon checks all three teams.
         int findIdx = _teamData._threeTeamPlacements.FindIndex( ( temp ) => {
             return temp._placementCharacterList.Contains( charId );
         } );

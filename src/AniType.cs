@@ -1,0 +1,8 @@
+public enum AniType
+{
+    Idle,
+    Attack,
+    Run,
+    Dead,
+    Damage
+}

@@ -1,0 +1,7 @@
+public enum ArmyType
+{
+    None,
+    Infantry,
+    Armor,
+    Magician
+}

@@ -1,0 +1,6 @@
+public enum BattleType
+{
+    Stage,
+    Dungeon,
+    Dungeon3Battle
+}

@@ -1,0 +1,6 @@
+public enum BtResultType
+{
+    kNone,
+    kOk,
+    kCancel
+}

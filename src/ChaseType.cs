@@ -1,0 +1,6 @@
+public enum ChaseType
+{
+    None,
+    Chaser,
+    ChaseTarget
+}

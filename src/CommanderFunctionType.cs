@@ -1,0 +1,9 @@
+public enum CommanderFunctionType
+{
+    None,
+    GoldSteal,
+    GoldEnemyKill,
+    GoldBackground,
+    CommanderAtk,
+    IncreaseStatus
+}

@@ -1,0 +1,5 @@
+public enum DropItemType
+{
+    Death,
+    Touch
+}

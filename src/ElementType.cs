@@ -1,0 +1,7 @@
+public enum ElementType
+{
+    None,
+    Fire,
+    Water,
+    Wind
+}

@@ -1,0 +1,12 @@
+public enum FormationDirectionType
+{
+    None,
+    North,
+    South,
+    East,
+    West,
+    NorthEast,
+    NorthWest,
+    SouthEast,
+    SouthWest
+}

@@ -1,0 +1,21 @@
+public enum GameEventType
+{
+    kActivateQuestMarkEvt,
+    kActiveTeamEditPopupEvt,
+    kAttackToTargetEvt,
+    kChangeMapSpEvt,
+    kClickCharacterInfoUiEvt,
+    kDeactivateQuestMarkEvt,
+    kImpossibleCounterAttackEvt,
+    kReleaseChaseTargetEvt,
+    kUpdateBattleMsgUiEvt,
+    kUpdateCharacterInfoUiEvt,
+    kUpdateCommanderAtkUiEvt,
+    kUpdateCurrStageEvt,
+    kUpdateDungeonListPopup,
+    kUpdateEmblemListEvt,
+    kUpdateEndBattleMsgUiEvt,
+    kUpdateGoldUiEvt,
+    kUpdateStageUiEvt,
+    kUpdateWaitUiEvt
+}

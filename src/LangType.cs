@@ -1,0 +1,8 @@
+public enum LangType
+{
+    Kr,
+    En,
+    Jp,
+    Cn,
+    Tw
+}

@@ -1,0 +1,8 @@
+public enum OpeningViewType
+{
+    kInvalidType,
+    kImgFadein,
+    kTextFadein,
+    kTextFadeout,
+    kFadeOut
+}

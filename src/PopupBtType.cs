@@ -1,0 +1,6 @@
+public enum PopupBtType
+{
+    kOk,
+    kOkCancel,
+    kNoBtn
+}

@@ -1,0 +1,11 @@
+public enum QuestClearType
+{
+    None,
+    LoginTime,
+    StageClear,
+    DungeonClear,
+    LevelUp,
+    EnemyKill,
+    MaxStageClear,
+    CollectHero
+}

@@ -1,0 +1,9 @@
+public enum ShopProductType
+{
+    None,
+    Item,
+    RemoveBanner,
+    GameSpeed,
+    CostumeByDungeon,
+    Emblem
+}

@@ -1,0 +1,7 @@
+public enum SkillTarget
+{
+    None,
+    MySelf,
+    Ally,
+    Opponent
+}

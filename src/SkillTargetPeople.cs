@@ -1,0 +1,7 @@
+public enum SkillTargetPeople
+{
+    None,
+    One,
+    Around,
+    All
+}

@@ -1,0 +1,7 @@
+public enum SoundType
+{
+    None,
+    Bgm,
+    Effect,
+    Ui
+}
