@@ -590,6 +590,11 @@ namespace UnityEngine
 
         internal static AsyncOperation LoadSceneAsync(string name)
         {
+            if (!PrefabBuilder.SceneExists(name))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
             var op = new AsyncOperation();
             s_pendingScene = (name, op);
             return op;
