@@ -395,7 +395,7 @@ namespace UnityEngine
 
         private static bool HasMessage(GameObject go, string name)
         {
-            return go._components.Any(c => FindMethod(c.GetType(), name) != null);
+            return go._components.Any(c => FindMethod(c.GetType(), name)?.GetParameters().Length == 0);
         }
 
         internal static MethodInfo FindMethod(Type type, string name)
