@@ -67,6 +67,15 @@ public class TeammateUi : MainPanelUi
         _scrollView.ResetPosition();
     }
 
+    public void OnClickTeamEditBt()
+    {
+        SoundMgr.PlayClickSound();
+
+        // Opens the stage team editor on the current team with the data FormationEditPopup.Hide
+        // passes back, so both ways in show the same popup.
+        DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.TeamEditPopup, PopupBtType.kNoBtn, new FormationEditPopupData(BattleType.Stage, DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.teamData._currPlacementIdx), null);
+    }
+
     private void RefreshCurrList()
     {
         for (int i = 0; i < _allItemUis.Count; ++i)

@@ -33,6 +33,25 @@ public abstract class GameRun : IDisposable
         Assert.True(Engine.RunUntil(() => GameObject.Find("UI Root/LoginPage/_loginUi") != null, 10f), "login buttons never showed");
     }
 
+    protected const string kHeroRow = "UI Root/Panels/HeroPanel/ScrollView/List/0/CharacterInfoUi(Clone)";
+
+    /// <summary>Logs in as a new guest and runs until GameScene has started.</summary>
+    protected static void EnterGameScene()
+    {
+        StartToLoginPage();
+        Tap("UI Root/LoginPage/_loginUi/GuestLoginBt");
+        Tap("PopupParent/MsgPopup(Clone)/OkCancel/Ok");
+        Assert.True(Engine.RunUntil(() => GameObject.Find("UI Root/Panels/HeroPanel") != null, 20f), "GameScene never started");
+        Engine.Step(2);
+    }
+
+    /// <summary>Recruits the first hero of the Hero tab through its join button and the first-hero talk.</summary>
+    protected static void RecruitFirstHero()
+    {
+        Tap(kHeroRow + "/JoinBt");
+        Tap("PopupParent/TalkPopup(Clone)/SkipBt");
+    }
+
     protected static void Tap(string path)
     {
         Assert.True(Engine.Tap(path), "nothing to tap at " + path);
