@@ -82,7 +82,7 @@ public class Status
                 Res.Costume resCostumeData = DontDestroySingleton<ResourceMgr>.Instance.costumeLoader.GetData(_costumeId);
                 if (resCostumeData._statIndex == index)
                 {
-                    CostumeData costumeData = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(resCostumeData._resIdx).GetCostume(_costumeId);
+                    CostumeData costumeData = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(resCostumeData._charId).GetCostume(_costumeId);
                     // Costume bonus grows with its level: the base percent plus the per-level
                     // value times the owned costume's level.
                     applyWeaponEftPer += resCostumeData._statPercentValue + (resCostumeData._addLvUpValue * costumeData._lv);
