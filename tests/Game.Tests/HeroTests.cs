@@ -53,3 +53,131 @@ public class HeroTests : GameRun
         AssertNoExceptions();
     }
 }
+
+public class HeroInfoTests : GameRun
+{
+    private const string kPopup = "PopupParent/CharacterInfoPopup(Clone)";
+
+    private static long Count(ItemIndex item) { return game.gameInfo.invenInfo.GetItemNum(item); }
+
+    private static CharacterData OpenHeroInfo()
+    {
+        EnterGameScene();
+        RecruitFirstHero();
+        Tap(kHeroRow);
+        Assert.NotNull(GameObject.Find(kPopup));
+        return game.gameInfo.teamInfo.GetCharacterData(1);
+    }
+
+    [Fact]
+    public void GradeUpNeedsTheLevelThenConfirmsPlaysTheEffectAndChargesTheGrade()
+    {
+        CharacterData hero = OpenHeroInfo();
+        Tap(kPopup + "/InfoPanel/GradeUpBt");
+        Assert.Null(GameObject.Find("PopupParent/MsgPopup(Clone)"));
+
+        Tap(kPopup + "/BackArrowBt");
+        for (int i = 1; i < 10; ++i)
+            game.gameInfo.teamInfo.LevelUp(1);
+        Tap(kHeroRow);
+        long gems = Count(ItemIndex.Gem);
+        long red = Count(ItemIndex.RedGrade);
+        Tap(kPopup + "/InfoPanel/GradeUpBt");
+        Tap("PopupParent/MsgPopup(Clone)/OkCancel/Ok");
+        Assert.True(Engine.RunUntil(() => GameObject.Find("PopupParent/GradeUpEffectPopup(Clone)/OkBt") != null, 5f));
+        Tap("PopupParent/GradeUpEffectPopup(Clone)/OkBt");
+
+        Assert.Equal(2, hero._grade);
+        Assert.Equal(gems - 10, Count(ItemIndex.Gem));
+        Assert.Equal(red - 10, Count(ItemIndex.RedGrade));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AnAbilityIsBoughtWithGemsAndLevelledWithAbilityUpItems()
+    {
+        CharacterData hero = OpenHeroInfo();
+        Tap(kPopup + "/Tabs/AbilityTab");
+        string row = kPopup + "/AbilityList/Wrap/0/CharacterInfoAbilityListUi(Clone)";
+        long gems = Count(ItemIndex.Gem);
+
+        Tap(row + "/BuyBt");
+        Assert.Single(hero._abilitys);
+        Assert.True(Count(ItemIndex.Gem) < gems);
+
+        game.gameInfo.invenInfo.UseItem(ItemIndex.AbilityUp, Count(ItemIndex.AbilityUp));
+        Tap(row + "/LevelUpBt");
+        Assert.Equal(0, hero._abilitys[0]._level);
+        game.gameInfo.invenInfo.AddItem(ItemIndex.AbilityUp, 100, UsePointType.Debug);
+        Tap(row + "/LevelUpBt");
+        Assert.Equal(1, hero._abilitys[0]._level);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void CriticalLevelsAreBoughtWithCriticalPointsAndRefusedWithoutThem()
+    {
+        CharacterData hero = OpenHeroInfo();
+        game.gameInfo.invenInfo.AddItem(ItemIndex.CriticalPoint, 3, UsePointType.Debug);
+        Tap(kPopup + "/Critical/CriPointBt");
+
+        Tap("PopupParent/CriticalEnhancePopup(Clone)/CriDmg/UseBt");
+        Assert.Equal(1, hero._criticalDmg);
+        Assert.Equal(1, Count(ItemIndex.CriticalPoint));
+        Tap("PopupParent/CriticalEnhancePopup(Clone)/CriDmg/UseBt");
+        Assert.Equal(1, hero._criticalDmg);
+        Tap("PopupParent/CriticalEnhancePopup(Clone)/CriHit/UseBt");
+        Assert.Equal(1, hero._criticalHit);
+        Assert.Equal(0, Count(ItemIndex.CriticalPoint));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void ACostumeIsBoughtWithAllRoundPiecesForTheShortfallThenEquippedAndNotEnhancedWithoutPieces()
+    {
+        CharacterData hero = OpenHeroInfo();
+        Tap(kPopup + "/Tabs/CostumeTab");
+        string buy = kPopup + "/CostumePanel/CostumeList/Wrap/0/CharacterInfoCostumeListUi(Clone)/BuyUi/BuyBt";
+        Assert.Equal(10, Count(ItemIndex.CostumePiece));
+
+        Tap(buy);
+        Assert.False(hero.GetCostume(1)?._owned ?? false);
+        Tap("PopupParent/MsgPopup(Clone)/OkCancel/Ok");
+        Assert.True(hero.GetCostume(1)._owned);
+        Assert.Equal(0, Count(ItemIndex.CostumePiece));
+        Tap("PopupParent/MsgPopup(Clone)/OkCancel/Ok");
+        Assert.Equal(1, hero._equipCostumeId);
+
+        int lv = hero.GetCostume(1)._lv;
+        Tap(buy);
+        Assert.Null(GameObject.Find("PopupParent/MsgPopup(Clone)"));
+        Assert.Equal(lv, hero.GetCostume(1)._lv);
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void AnAbilityAtItsLevelCapTiersUpOnceTheHeroHasTheGradeAndASelectedSetIsEquipped()
+    {
+        CharacterData hero = OpenHeroInfo();
+        Tap(kPopup + "/Tabs/AbilityTab");
+        string row = kPopup + "/AbilityList/Wrap/0/CharacterInfoAbilityListUi(Clone)";
+        Tap(row + "/BuyBt");
+        int abilityId = hero._abilitys[0]._abilityId;
+        for (int i = 0; i < 10; ++i)
+            game.gameInfo.teamInfo.AbilityLevelUp(1, abilityId);
+        for (int i = 1; i < 10; ++i)
+            game.gameInfo.teamInfo.LevelUp(1);
+        game.gameInfo.teamInfo.GradeUp(1);
+        Tap(kPopup + "/BackArrowBt");
+        Tap(kHeroRow);
+        Tap(kPopup + "/Tabs/AbilityTab");
+
+        Tap(row + "/BuyBt");
+        Assert.Equal(1, hero._abilitys[0]._treeIdx);
+
+        Tap(row);
+        Tap(kPopup + "/AbilityPanel/ChangeBt");
+        Assert.Contains(abilityId, hero._equipAbilitys);
+        AssertNoExceptions();
+    }
+}
