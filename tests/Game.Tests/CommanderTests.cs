@@ -151,6 +151,16 @@ public class CommanderTests : GameRun
         Assert.Equal(gems - price, Count(ItemIndex.Gem));
         Assert.Equal(1, Enumerable.Range(0, relics.Count()).Sum(i => relics.GetLv(relics.GetRelicId(i))));
         Assert.NotNull(GameObject.Find("PopupParent/MsgIconPopup(Clone)"));
+        Tap("PopupParent/MsgIconPopup(Clone)/OkBt");
+
+        game.gameInfo.invenInfo.AddItem(ItemIndex.Gem, 1000000, UsePointType.Debug);
+        while (relics.GachaRelic() != ConstHelper.kInvalidValue)
+        {
+        }
+        gems = Count(ItemIndex.Gem);
+        Tap("UI Root/Panels/RelicPanel/GachaBt");
+        Assert.Equal(gems, Count(ItemIndex.Gem));
+        Assert.Equal(ResourceMgr.GetCapt("all_relic_possession"), GameObject.Find("PopupParent/MsgPopup(Clone)").GetComponent<MsgPopup>()._contentLb.text);
         AssertNoExceptions();
     }
 }
