@@ -157,9 +157,9 @@ public class DungeonBattleListPopup : Popup {
 
     switch(type) {
       case GameEventType.kAttackToTargetEvt: {
-        // Only allied attacks are tallied; an invalid attacker index is ignored.
+        // Only allied attacks (an enemy target) are tallied; an invalid attacker index is ignored.
         bool isEnemy = (bool)evtMsg._params["isEnemy"];
-        if(isEnemy == true) {
+        if(isEnemy == false) {
           return;
         }
 

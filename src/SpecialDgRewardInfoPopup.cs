@@ -67,13 +67,12 @@ public class SpecialDgRewardInfoPopup : Popup
         {
             var emblemIds = resDg._winRewardEmblems[index];
 
-            // The emblem count uses j, not the row index, so each slot's count is shared across
-            // rows.
+            // Each row shows its own win's emblem count, as Complete3BattleDungeon pays it.
             int emblemId = emblemIds[j];
             Res.Emblem emblemData = DontDestroySingleton<ResourceMgr>.Instance.emblemLoader.GetData(emblemId);
             rewardInfoData._emblemSps[j].spriteName = emblemData._iconSpName;
             rewardInfoData._emblemCntLbs[j].text = string.Format(ConstHelper.kPlusValue,
-                    resDg._rewardEmblemCounts[j]);
+                    resDg._rewardEmblemCounts[index]);
         }
         
         for (int j = 0; j < rewardInfoData._costumeSps.Length; j++)

@@ -32,9 +32,17 @@ namespace IgaworksUnityAOS
 			public int quantity;
 		}
 
+		class PushEvent
+		{
+			public string bodyText;
+			public int deliveryTime;
+			public System.DateTime fireTime;
+			public bool alwaysIsShown;
+		}
+
 		static readonly Dictionary<string, CouponCampaign> _coupons = new Dictionary<string, CouponCampaign>();
 		static readonly Dictionary<string, Queue<CouponReward>> _rewards = new Dictionary<string, Queue<CouponReward>>();
-		static readonly Dictionary<int, string> _pushEvents = new Dictionary<int, string>();
+		static readonly Dictionary<int, PushEvent> _pushEvents = new Dictionary<int, PushEvent>();
 		static bool _initialized;
 		static bool _applicationStarted;
 		static bool _inSession;
@@ -104,7 +112,13 @@ namespace IgaworksUnityAOS
 
 			public static void setNormalClientPushEvent(int deliveryTime, string bodyText, int eventId, bool alwaysIsShown)
 			{
-				_pushEvents[eventId] = bodyText;
+				_pushEvents[eventId] = new PushEvent
+				{
+					bodyText = bodyText,
+					deliveryTime = deliveryTime,
+					fireTime = System.DateTime.UtcNow.AddSeconds(deliveryTime),
+					alwaysIsShown = alwaysIsShown,
+				};
 				Debug.Log("IGAWorks: push event " + eventId + " in " + deliveryTime + " s: " + bodyText + (alwaysIsShown ? " (always shown)" : string.Empty));
 			}
 
@@ -203,6 +217,19 @@ namespace IgaworksUnityAOS
 
 			_couponDialogOpen = false;
 			Coupon.checkCoupon(code);
+		}
+
+		/// <summary>
+		/// Test-only: the client push event kept under this id (its text and its delay in seconds, as
+		/// the game gave them); false when none is scheduled.
+		/// </summary>
+		public static bool StandInPushEvent(int eventId, out string bodyText, out int deliveryTime)
+		{
+			PushEvent pushEvent;
+			bool found = _pushEvents.TryGetValue(eventId, out pushEvent);
+			bodyText = found ? pushEvent.bodyText : null;
+			deliveryTime = found ? pushEvent.deliveryTime : 0;
+			return found;
 		}
 
 		/// <summary>Test-only: forgets coupons, rewards, sessions and push events (a fresh device and campaign).</summary>

@@ -4,8 +4,10 @@
 // from the environment variable SAVEDGAMES_FILE (default: next to the PlayerPrefs file, named after
 // it). Results come on a later frame: CreateNewSnapshot stores the snapshot and raises
 // ActionGameSaveResult; LoadSpanshotByName raises ActionGameSaveLoaded with the stored snapshot, or
-// a failure when it was never saved. Without a signed-in player both fail. This device is the only
-// writer, so no conflict arises (ActionConflict is never raised).
+// a failure when it was never saved. Without a signed-in player both fail. Devices (each with its
+// own PlayerPrefs file) that share the file share the player's snapshots: a save over a snapshot
+// that another device wrote after this one last read or wrote it raises ActionConflict (the stored
+// snapshot and this one) and stores nothing until the game resolves it with the one to keep.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,12 +77,19 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
 {
 	public static event Action<GP_SpanshotLoadResult> ActionGameSaveResult;
 	public static event Action<GP_SpanshotLoadResult> ActionGameSaveLoaded;
-#pragma warning disable CS0067 // one device writes here: no conflict is ever raised
 	public static event Action<GP_SnapshotConflict> ActionConflict;
-#pragma warning restore CS0067
+
+	// Snapshot name -> the version (last modified) this device last read or wrote.
+	readonly Dictionary<string, long> _knownVersions = new Dictionary<string, long>();
 
 	GooglePlaySavedGamesManager()
 	{
+	}
+
+	// This device: its PlayerPrefs file.
+	static string DeviceId
+	{
+		get { return Path.GetFullPath(PlayerPrefs.filePath); }
 	}
 
 	static string FilePath
@@ -117,7 +126,40 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
 			return;
 		}
 
+		StoredSnapshot stored;
+		long known;
+		Dictionary<string, StoredSnapshot> snapshots;
+		if (ReadFile().TryGetValue(PlayerId, out snapshots) && snapshots.TryGetValue(name, out stored)
+			&& stored.writer != DeviceId && !(_knownVersions.TryGetValue(name, out known) && known == stored.lastModified))
+		{
+			var conflict = new GP_SnapshotConflict(ToSnapshot(name, stored),
+				NewSnapshot(name, description, spanshotData, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), PlayedTime));
+			Debug.Log("GooglePlaySavedGames: save of " + name + " conflicts with the snapshot of another device");
+			Engine.Later(() => Raise(ActionConflict, conflict));
+			return;
+		}
+
 		Store(name, description, spanshotData, PlayedTime);
+	}
+
+	static GP_Snapshot NewSnapshot(string name, string description, string data, long lastModified, long playedTime)
+	{
+		return new GP_Snapshot
+		{
+			stringData = data ?? string.Empty,
+			meta = new GP_SnapshotMeta
+			{
+				Title = name,
+				Description = description ?? string.Empty,
+				LastModifiedTimestamp = lastModified,
+				TotalPlayedTime = playedTime,
+			},
+		};
+	}
+
+	static GP_Snapshot ToSnapshot(string name, StoredSnapshot stored)
+	{
+		return NewSnapshot(name, stored.description, stored.data, stored.lastModified, stored.playedTime);
 	}
 
 	internal void Store(string name, string description, string data, long playedTime)
@@ -129,17 +171,7 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
 			return;
 		}
 
-		var snapshot = new GP_Snapshot
-		{
-			stringData = data ?? string.Empty,
-			meta = new GP_SnapshotMeta
-			{
-				Title = name,
-				Description = description ?? string.Empty,
-				LastModifiedTimestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-				TotalPlayedTime = playedTime,
-			},
-		};
+		GP_Snapshot snapshot = NewSnapshot(name, description, data, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), playedTime);
 
 		Dictionary<string, Dictionary<string, StoredSnapshot>> all = ReadFile();
 		Dictionary<string, StoredSnapshot> snapshots;
@@ -152,8 +184,10 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
 			data = snapshot.stringData,
 			lastModified = snapshot.meta.LastModifiedTimestamp,
 			playedTime = playedTime,
+			writer = DeviceId,
 		};
 		WriteFile(all);
+		_knownVersions[name] = snapshot.meta.LastModifiedTimestamp;
 
 		Debug.Log("GooglePlaySavedGames: snapshot " + name + " saved (" + snapshot.stringData.Length + " characters)");
 		Engine.Later(() => Raise(ActionGameSaveResult, new GP_SpanshotLoadResult(true, snapshot, "saved")));
@@ -172,18 +206,8 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
 		}
 		else if (ReadFile().TryGetValue(playerId, out snapshots) && snapshots.TryGetValue(name, out stored))
 		{
-			var snapshot = new GP_Snapshot
-			{
-				stringData = stored.data ?? string.Empty,
-				meta = new GP_SnapshotMeta
-				{
-					Title = name,
-					Description = stored.description ?? string.Empty,
-					LastModifiedTimestamp = stored.lastModified,
-					TotalPlayedTime = stored.playedTime,
-				},
-			};
-			result = new GP_SpanshotLoadResult(true, snapshot, "loaded");
+			result = new GP_SpanshotLoadResult(true, ToSnapshot(name, stored), "loaded");
+			_knownVersions[name] = stored.lastModified;
 		}
 		else
 		{
@@ -206,6 +230,7 @@ public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePla
 		public string data { get; set; }
 		public long lastModified { get; set; }
 		public long playedTime { get; set; }
+		public string writer { get; set; }
 	}
 
 	// The file: player id -> snapshot name -> snapshot.

@@ -1,5 +1,6 @@
 // Stand-in for the status bar of Stan's Assets Ultimate Mobile examples (UM_ExampleStatusBar): a line
-// of text on the screen; here it holds the text and prints it when it changes.
+// of text on the screen; here it holds the text, prints it when it changes and shows it over the
+// stand-in screen, so a screenshot (Texture2D.ReadPixels) captures it.
 using UnityEngine;
 
 public static class UM_ExampleStatusBar
@@ -16,6 +17,7 @@ public static class UM_ExampleStatusBar
 				return;
 
 			_text = next;
+			Texture2D.s_screenOverlay = _text;
 			if (_text.Length > 0)
 				Debug.Log("UM_ExampleStatusBar: " + _text);
 		}

@@ -2,11 +2,15 @@
 // and IExtensionProvider it hands out) and for the platform store behind it (Google Play): it keeps
 // the store's ledger of transactions. Every answer comes on a later frame, never inside the call.
 // - UnityPurchasing.Initialize reports OnInitialized with the builder's products (owned
-//   non-consumables carry their receipt), or OnInitializeFailed(NoProductsAvailable) for none.
+//   non-consumables carry their receipt), or OnInitializeFailed(NoProductsAvailable) for none, or
+//   OnInitializeFailed(PurchasingUnavailable) when a test's own call turned billing off on the device.
 // - InitiatePurchase answers OnPurchaseFailed(UserCancelled) - the player did not pay - unless a
 //   test's own call marked that product paid (StandInStore.MarkPaid). A paid purchase issues a
 //   transaction and a receipt, and calls ProcessPurchase; Complete completes the transaction.
 //   Buying an owned non-consumable answers DuplicateTransaction, as Google Play does.
+// - Test-only cases of a real device: a purchase paid while the game never processed it (it closed
+//   during the store's dialog) is delivered at the next initialization (MarkPaidUnprocessed); a
+//   tampered billing app answers a purchase unpaid with a receipt no store issued (StandInTampered).
 // - The receipt validator (Security.cs) and the game server stand-in (UnityWeb) check receipts and
 //   transactions against this ledger.
 using System;
@@ -24,6 +28,13 @@ namespace UnityEngine.Purchasing
 
 			Engine.Later(() =>
 			{
+				if (StandInStore.StandInBillingUnavailable)
+				{
+					Debug.Log("UnityIAP: initialization failed: billing is unavailable on this device");
+					listener.OnInitializeFailed(InitializationFailureReason.PurchasingUnavailable);
+					return;
+				}
+
 				if (definitions.Count == 0)
 				{
 					Debug.Log("UnityIAP: initialization failed: no products available");
@@ -34,6 +45,8 @@ namespace UnityEngine.Purchasing
 				var controller = new StandInStore.StoreController(listener, definitions);
 				Debug.Log("UnityIAP: initialized");
 				listener.OnInitialized(controller, new StandInStore.ExtensionProvider(controller));
+
+				StandInStore.IssueUnprocessed(definitions);
 
 				// Purchases the game left pending are delivered again, as the store does at start.
 				foreach (StandInStore.Transaction tx in StandInStore.PendingTransactions())
@@ -70,6 +83,7 @@ namespace UnityEngine.Purchasing
 		static readonly Dictionary<string, int> _paid = new Dictionary<string, int>();
 		static readonly Dictionary<string, Transaction> _transactions = new Dictionary<string, Transaction>();
 		static readonly Dictionary<string, Transaction> _owned = new Dictionary<string, Transaction>();
+		static readonly List<string> _paidUnprocessed = new List<string>();
 		static readonly System.Random _random = new System.Random();
 		static int _transactionCount;
 
@@ -84,13 +98,46 @@ namespace UnityEngine.Purchasing
 			_paid[productId] = count + 1;
 		}
 
+		/// <summary>
+		/// Test-only: the player paid for one purchase of this product (the shop key) at the store,
+		/// and the game never processed it (it closed during the store's dialog). The store holds the
+		/// paid transaction and delivers it at the next initialization.
+		/// </summary>
+		public static void MarkPaidUnprocessed(string productId)
+		{
+			_paidUnprocessed.Add(productId);
+		}
+
+		/// <summary>Test-only: billing is off on this device; initialization fails.</summary>
+		public static bool StandInBillingUnavailable;
+
+		/// <summary>
+		/// Test-only: the device's billing app is tampered with: a purchase comes back as bought,
+		/// unpaid, with a receipt that no store issued (it is not in the ledger).
+		/// </summary>
+		public static bool StandInTampered;
+
 		/// <summary>Test-only: forgets payments, transactions and owned products (a fresh store account).</summary>
 		public static void Reset()
 		{
 			_paid.Clear();
 			_transactions.Clear();
 			_owned.Clear();
+			_paidUnprocessed.Clear();
 			_transactionCount = 0;
+			StandInBillingUnavailable = false;
+			StandInTampered = false;
+		}
+
+		internal static void IssueUnprocessed(List<ProductDefinition> definitions)
+		{
+			foreach (string productId in _paidUnprocessed)
+			{
+				ProductDefinition definition = definitions.Find(d => d.id == productId);
+				if (definition != null)
+					Issue(definition);
+			}
+			_paidUnprocessed.Clear();
 		}
 
 		internal static Transaction FindTransaction(string transactionId)
@@ -125,7 +172,7 @@ namespace UnityEngine.Purchasing
 			return true;
 		}
 
-		static Transaction Issue(ProductDefinition definition)
+		static Transaction Issue(ProductDefinition definition, bool forged = false)
 		{
 			_transactionCount++;
 
@@ -163,7 +210,8 @@ namespace UnityEngine.Purchasing
 			};
 			tx.receipt = JsonSerializer.Serialize(receipt);
 
-			_transactions.Add(tx.transactionId, tx);
+			if (!forged)
+				_transactions.Add(tx.transactionId, tx);
 			return tx;
 		}
 
@@ -228,7 +276,18 @@ namespace UnityEngine.Purchasing
 						return;
 					}
 
-					if (!TakePayment(productId))
+					bool paid = TakePayment(productId);
+					if (!paid && StandInTampered)
+					{
+						Transaction forged = Issue(product.definition, true);
+						product.receipt = forged.receipt;
+						product.transactionID = forged.transactionId;
+						Debug.Log("UnityIAP: " + productId + " 'bought' by a tampered billing app, receipt " + forged.transactionId);
+						_listener.ProcessPurchase(new PurchaseEventArgs(product));
+						return;
+					}
+
+					if (!paid)
 					{
 						Debug.Log("UnityIAP: purchase of " + productId + " not paid: the player cancelled");
 						_listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);

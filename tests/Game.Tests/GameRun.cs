@@ -20,7 +20,7 @@ public abstract class GameRun : IDisposable
     {
         Engine.Reset();
         File.Delete(_prefsFile);
-        File.Delete(_prefsFile + ".savedgames.json");
+        File.Delete(Path.ChangeExtension(_prefsFile, ".savedgames.json"));
     }
 
     protected static GameMgr game { get { return DontDestroySingleton<GameMgr>.Instance; } }
