@@ -1,7 +1,8 @@
 // The start: does the engine's and the device's part. It opens PreGameScene, runs the player loop
 // for a few seconds of game time, then taps each object path given as an argument a few seconds
 // apart, runs a few seconds more and quits (the game saves). What the game logs is the output.
-// Besides object paths: "@back" presses the back key, "@wait:N" runs N more seconds.
+// A path part "Name#n" picks the n-th (from 0) object of that name there. Besides object paths:
+// "@back" presses the back key, "@wait:N" runs N more seconds.
 using System;
 using System.Globalization;
 using UnityEngine;

@@ -151,6 +151,8 @@ namespace UnityEngine
 
         public static GameObject FindByPath(string path)
         {
+            if (path.Contains('#'))
+                return FindIndexed(path.TrimStart('/').Split('/'));
             GameObject go = GameObject.Find(path);
             if (go != null)
                 return go;
@@ -168,6 +170,24 @@ namespace UnityEngine
                     return g;
             }
             return null;
+        }
+
+        /// <summary>A path whose parts may say "Name#n": the n-th (from 0) active object of that name there.</summary>
+        private static GameObject FindIndexed(string[] parts)
+        {
+            IEnumerable<GameObject> level = Roots();
+            GameObject found = null;
+            foreach (string part in parts)
+            {
+                int hash = part.LastIndexOf('#');
+                string name = hash < 0 ? part : part.Substring(0, hash);
+                int index = hash < 0 ? 0 : int.Parse(part.Substring(hash + 1));
+                found = level.Where(g => g.name == name && g.activeInHierarchy).ElementAtOrDefault(index);
+                if (found == null)
+                    return null;
+                level = found.transform._children.Select(t => t.gameObject);
+            }
+            return found;
         }
 
         public static string PathOf(GameObject go)
