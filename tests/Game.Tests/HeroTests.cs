@@ -7,7 +7,7 @@ public class HeroTests : GameRun
     private static long gold { get { return game.gameInfo.invenInfo.GetItemNum(ItemIndex.Gold); } }
 
     [Fact]
-    public void LevelUpSpendsTheRowPriceAndRaisesTheLevelAndRefusesWithoutGold()
+    public void LevelUpSpendsTheRowPriceQuickTapsOfferFiveLevelsAndNoGoldRefuses()
     {
         EnterGameScene();
         RecruitFirstHero();
@@ -21,9 +21,17 @@ public class HeroTests : GameRun
         Assert.Equal(2, hero._level);
         Assert.Equal(before - price, gold);
 
+        for (int i = 0; i < 4; ++i)
+            Tap(kHeroRow + "/LevelUpBt");
+        Assert.Equal(6, hero._level);
+        before = gold;
+        Tap(kHeroRow + "/Level5UpBt");
+        Assert.Equal(11, hero._level);
+        Assert.Equal(before - Enumerable.Range(6, 5).Sum(lv => MathFunc.CalcCharacterLvUp(lv, res._lvUpPrice)), gold);
+
         game.gameInfo.invenInfo.UseItem(ItemIndex.Gold, gold);
         Tap(kHeroRow + "/LevelUpBt");
-        Assert.Equal(2, hero._level);
+        Assert.Equal(11, hero._level);
         Assert.Equal(0, gold);
         AssertNoExceptions();
     }
