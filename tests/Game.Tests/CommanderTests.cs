@@ -9,7 +9,6 @@ public class CommanderTests : GameRun
 {
     private const string kPanel = "UI Root/Panels/CommanderPanel";
 
-    private static long Count(ItemIndex item) { return game.gameInfo.invenInfo.GetItemNum(item); }
 
     private static void OpenCommanderTab()
     {
@@ -160,7 +159,7 @@ public class CommanderTests : GameRun
         gems = Count(ItemIndex.Gem);
         Tap("UI Root/Panels/RelicPanel/GachaBt");
         Assert.Equal(gems, Count(ItemIndex.Gem));
-        Assert.Equal(ResourceMgr.GetCapt("all_relic_possession"), GameObject.Find("PopupParent/MsgPopup(Clone)").GetComponent<MsgPopup>()._contentLb.text);
+        Assert.Equal(ResourceMgr.GetCapt("all_relic_possession"), MsgText());
         AssertNoExceptions();
     }
 }

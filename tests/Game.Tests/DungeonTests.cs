@@ -12,7 +12,6 @@ public class DungeonTests : GameRun
 
     private static TeamData team { get { return game.gameInfo.teamInfo.teamData; } }
     private static StageData stageData { get { return game.gameInfo.stageInfo.stageData; } }
-    private static long Count(ItemIndex item) { return game.gameInfo.invenInfo.GetItemNum(item); }
 
     private static string GroupRow(int i) { return kGroupList + "/" + i + "/DungeonGroupListUi(Clone)"; }
     private static string DungeonRow(int i) { return kListPopup + "/ScrollView/List/" + i + "/DungeonListUi(Clone)"; }
@@ -46,11 +45,6 @@ public class DungeonTests : GameRun
     }
 
     private static string ListCell(string popup, int i) { return popup + "/ScrollView/List/" + i; }
-
-    private static string MsgText()
-    {
-        return GameObject.Find("PopupParent/MsgPopup(Clone)/_contentLb").GetComponent<UILabel>().text;
-    }
 
     private static string Capt(string id) { return ResourceMgr.GetCapt(id); }
 

@@ -14,7 +14,6 @@ public class ExploreEmblemTests : GameRun
     private const string kComposePopup = "PopupParent/EmblemComposePopup(Clone)";
     private const string kEquipPopup = "PopupParent/EmblemSelectCharacterPopup(Clone)";
 
-    private static long Count(ItemIndex item) { return game.gameInfo.invenInfo.GetItemNum(item); }
     private static ExploreInfo explore { get { return game.gameInfo.exploreInfo; } }
     private static EmblemInfo emblems { get { return game.gameInfo.emblemInfo; } }
 
@@ -156,7 +155,7 @@ public class ExploreEmblemTests : GameRun
         gems = Count(ItemIndex.Gem);
         Tap(kExplorePanel + "/RefreshBt");
         Assert.Equal(gems, Count(ItemIndex.Gem));
-        Assert.Equal(ResourceMgr.GetCapt("explore_can_not_refresh"), GameObject.Find("PopupParent/MsgPopup(Clone)").GetComponent<MsgPopup>()._contentLb.text);
+        Assert.Equal(ResourceMgr.GetCapt("explore_can_not_refresh"), MsgText());
         Tap("PopupParent/MsgPopup(Clone)/Ok");
 
         TapNow(kExplorePanel + "/ExpandSlotBt");

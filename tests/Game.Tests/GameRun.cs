@@ -25,6 +25,15 @@ public abstract class GameRun : IDisposable
 
     protected static GameMgr game { get { return DontDestroySingleton<GameMgr>.Instance; } }
 
+    protected static long Count(ItemIndex item) { return game.gameInfo.invenInfo.GetItemNum(item); }
+
+    protected static long gold { get { return Count(ItemIndex.Gold); } }
+
+    protected static string MsgText()
+    {
+        return GameObject.Find("PopupParent/MsgPopup(Clone)").GetComponent<MsgPopup>()._contentLb.text;
+    }
+
     /// <summary>Opens PreGameScene and runs until the login buttons show (a first run).</summary>
     protected static void StartToLoginPage()
     {

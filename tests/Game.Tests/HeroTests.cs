@@ -4,7 +4,6 @@ using Xunit;
 
 public class HeroTests : GameRun
 {
-    private static long gold { get { return game.gameInfo.invenInfo.GetItemNum(ItemIndex.Gold); } }
 
     [Fact]
     public void LevelUpSpendsTheRowPriceQuickTapsOfferFiveLevelsAndNoGoldRefuses()
@@ -66,7 +65,6 @@ public class HeroInfoTests : GameRun
 {
     private const string kPopup = "PopupParent/CharacterInfoPopup(Clone)";
 
-    private static long Count(ItemIndex item) { return game.gameInfo.invenInfo.GetItemNum(item); }
 
     private static CharacterData OpenHeroInfo()
     {

@@ -35,17 +35,11 @@ public class OptionTests : GameRun, IDisposable
         get { return Path.Combine(Path.GetDirectoryName(_prefsFile), Path.GetFileNameWithoutExtension(_prefsFile) + ".savedgames.json"); }
     }
 
-    private static long gold { get { return game.gameInfo.invenInfo.GetItemNum(ItemIndex.Gold); } }
     private static EtcData etcData { get { return game.gameInfo.etcInfo.etcData; } }
 
     private static bool Shown(string path)
     {
         return GameObject.Find(path) != null;
-    }
-
-    private static string MsgText()
-    {
-        return GameObject.Find(kMsg).GetComponent<MsgPopup>()._contentLb.text;
     }
 
     /// <summary>Runs until a message popup with one OK button has shown its text.</summary>

@@ -12,7 +12,6 @@ public class ShopTests : GameRun
     private const string kPopups = "PopupParent";
     private const string kMsgPopup = "PopupParent/MsgPopup(Clone)";
 
-    private static long Count(ItemIndex item) { return game.gameInfo.invenInfo.GetItemNum(item); }
 
     private static long emblems { get { return game.gameInfo.emblemInfo.storageData._emblemList.Sum(e => e._cnt); } }
 

@@ -5,7 +5,6 @@ using Xunit;
 
 public class StageTests : GameRun
 {
-    private static long gold { get { return game.gameInfo.invenInfo.GetItemNum(ItemIndex.Gold); } }
     private static StageData stageData { get { return game.gameInfo.stageInfo.stageData; } }
 
     [Fact]
@@ -118,8 +117,7 @@ public class StageTests : GameRun
         RecruitFirstHero();
         Engine.PressBack();
         Engine.Step(2);
-        MsgPopup popup = GameObject.Find("PopupParent/MsgPopup(Clone)").GetComponent<MsgPopup>();
-        Assert.Equal(ResourceMgr.GetCapt("confirm_exit"), popup._contentLb.text);
+        Assert.Equal(ResourceMgr.GetCapt("confirm_exit"), MsgText());
 
         Tap("PopupParent/MsgPopup(Clone)/OkCancel/Ok");
         Assert.True(Engine.quit);

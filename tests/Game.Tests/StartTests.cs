@@ -40,8 +40,7 @@ public class StartTests : GameRun
         StartToLoginPage();
         Tap("UI Root/LoginPage/_loginUi/GuestLoginBt");
 
-        MsgPopup warning = GameObject.Find("PopupParent/MsgPopup(Clone)").GetComponent<MsgPopup>();
-        Assert.Equal(ResourceMgr.GetCapt("guestlogin_warning"), warning._contentLb.text);
+        Assert.Equal(ResourceMgr.GetCapt("guestlogin_warning"), MsgText());
         Assert.True(string.IsNullOrEmpty(game.gameInfo.accountInfo.userId));
 
         Tap("PopupParent/MsgPopup(Clone)/OkCancel/Ok");
