@@ -121,8 +121,8 @@ public class CommanderTests : GameRun
     {
         EnterGameScene();
         RecruitFirstHero();
-        Tap("UI Root/Panels/HeroPanel/ScrollView/List/1/CharacterInfoUi(Clone)/JoinBt");
-        Tap("UI Root/Panels/HeroPanel/ScrollView/List/2/CharacterInfoUi(Clone)/JoinBt");
+        RecruitHero(1);
+        RecruitHero(2);
         QuestData collect = game.gameInfo.questInfo.questList.First(q => q._questId == 2);
         Assert.Equal(3, collect._clearCount);
         Tap("UI Root/Tabs/QuestTab");

@@ -22,7 +22,7 @@ public class DungeonTests : GameRun
         game.gameInfo.invenInfo.AddItem(ItemIndex.Gold, 100000, UsePointType.Debug);
         RecruitFirstHero();
         for (int i = 1; i < count; ++i)
-            Tap("UI Root/Panels/HeroPanel/ScrollView/List/" + i + "/CharacterInfoUi(Clone)/JoinBt");
+            RecruitHero(i);
         Assert.Equal(count, team._characterList.Count);
     }
 

@@ -88,11 +88,6 @@ public class ExploreEmblemTests : GameRun
         slot._receivedTime = DateTime.UtcNow.AddSeconds(-seconds).ToString("yyyy/MM/dd HH:mm:ssZ");
     }
 
-    private static void RecruitHero(int row)
-    {
-        Tap("UI Root/Panels/HeroPanel/ScrollView/List/" + row + "/CharacterInfoUi(Clone)/JoinBt");
-    }
-
     // ---------------------------------------------------------------- J26 explore
 
     [Fact]

@@ -57,8 +57,14 @@ public abstract class GameRun : IDisposable
     /// <summary>Recruits the first hero of the Hero tab through its join button and the first-hero talk.</summary>
     protected static void RecruitFirstHero()
     {
-        Tap(kHeroRow + "/JoinBt");
+        RecruitHero(0);
         Tap("PopupParent/TalkPopup(Clone)/SkipBt");
+    }
+
+    /// <summary>Taps the join button of the Hero tab's row.</summary>
+    protected static void RecruitHero(int row)
+    {
+        Tap("UI Root/Panels/HeroPanel/ScrollView/List/" + row + "/CharacterInfoUi(Clone)/JoinBt");
     }
 
     protected static void Tap(string path)

@@ -40,7 +40,7 @@ public class HeroTests : GameRun
     {
         EnterGameScene();
         RecruitFirstHero();
-        Tap("UI Root/Panels/HeroPanel/ScrollView/List/1/CharacterInfoUi(Clone)/JoinBt");
+        RecruitHero(1);
         TeamData team = game.gameInfo.teamInfo.teamData;
         Assert.Equal(new[] { 1, 2 }, team.GetPlacementCharacterList(0).Take(2));
 
