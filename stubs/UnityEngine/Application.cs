@@ -8,7 +8,6 @@ namespace UnityEngine
         public static string identifier { get { return "com.example.idlerpg"; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static int targetFrameRate { get; set; }
-        public static bool isEditor { get { return false; } }
 
         public static void OpenURL(string url) { Debug.Log("[OpenURL] " + url); }
 

@@ -24,11 +24,7 @@ namespace UnityEngine
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public Component GetComponent(System.Type type) { return _gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return _gameObject.tag == t; }
-        public void SendMessage(string methodName, object value = null) { _gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -72,10 +68,6 @@ namespace UnityEngine
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction
@@ -106,7 +98,5 @@ namespace UnityEngine
     {
         internal bool _isDone;
         public bool isDone { get { return _isDone; } }
-        public float progress { get { return _isDone ? 1f : 0f; } }
-        public bool allowSceneActivation = true;
     }
 }

@@ -479,11 +479,6 @@ namespace UnityEngine
             s_timers.RemoveAll(t => ReferenceEquals(t.owner, owner) && (method == null || t.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_timers.Any(t => ReferenceEquals(t.owner, owner) && t.method == method);
-        }
-
         private static void RunTimers()
         {
             foreach (Timer t in s_timers.ToArray())

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return s_mouse; } }
 
         public static bool GetButtonUp(string buttonName) { return buttonName == "Fire1" && s_tap.HasValue; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && s_tap.HasValue; }
         public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Escape && s_back; }
 
         internal static void SetTap(Vector3 screenPosition) { s_pendingTap = screenPosition; }

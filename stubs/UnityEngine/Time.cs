@@ -4,9 +4,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.kFrameTime; } }
-        public static float unscaledDeltaTime { get { return Engine.kFrameTime; } }
         public static float time { get { return Engine.s_time; } }
-        public static float realtimeSinceStartup { get { return Engine.s_time; } }
-        public static int frameCount { get { return Engine.s_frame; } }
     }
 }

@@ -46,15 +46,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return _children[index]; }
 
-        public int GetSiblingIndex() { return _parent != null ? _parent._children.IndexOf(this) : 0; }
-
-        public void SetAsLastSibling()
-        {
-            if (_parent == null) return;
-            _parent._children.Remove(this);
-            _parent._children.Add(this);
-        }
-
         public void DetachChildren()
         {
             foreach (Transform child in _children.ToArray())
@@ -82,32 +73,11 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string path) { return Find(path); }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t._parent)
-                if (ReferenceEquals(t, p)) return true;
-            return false;
-        }
-
         public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
         public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
         public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-
-        public Vector3 localEulerAngles
-        {
-            get { return _localRotation.eulerAngles; }
-            set { _localRotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
 
         public Vector3 lossyScale
         {
@@ -144,9 +114,5 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(s.x == 0f ? 0f : d.x / s.x, s.y == 0f ? 0f : d.y / s.y, s.z == 0f ? 0f : d.z / s.z);
         }
-
-        public void Translate(Vector3 translation) { position = position + translation; }
-
-        public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
     }
 }
