@@ -14,8 +14,6 @@ namespace UnityEngine
 
         [SerializeField] private float m_OrthographicSize = 1f;
         [SerializeField] private float m_NearClipPlane = 0.3f;
-        [SerializeField] private float m_FarClipPlane = 1000f;
-        [SerializeField] private float m_Depth;
 
         /// <summary>The first enabled camera tagged "MainCamera" (null if none).</summary>
         public static Camera main
@@ -29,9 +27,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The enabled cameras, in the order they were enabled.</summary>
-        public static Camera[] allCameras { get { return s_enabled.FindAll(c => !c._destroyed && c.isActiveAndEnabled).ToArray(); } }
-
         internal static void ClearRegistry() { s_enabled.Clear(); }
 
         private void OnEnable()
@@ -44,11 +39,8 @@ namespace UnityEngine
 
         private void OnDestroy() { s_enabled.Remove(this); }
 
-        public bool orthographic { get { return true; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-        public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
-        public float depth { get { return m_Depth; } set { m_Depth = value; } }
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return value < 0f ? 0f : value > 1f ? 1f : value; }
 
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
         /// <summary>Loops t into 0..length (Repeat(370, 360) is 10, Repeat(-10, 360) is 350).</summary>
         public static float Repeat(float t, float length)
