@@ -284,13 +284,17 @@ public class FormationEditPopup : Popup
 
     public override void OnDragDropStart(int slotIdx)
     {
+        // A drop on nothing reaches no popup and leaves its slot selected; a new drag starts afresh.
+        _selectedSlotIdx = ConstHelper.kInvalidValue;
+        ResetHighlight();
         UpdatePartySlotHighlight(slotIdx);
     }
 
     public override void OnDragDropRelease(int slotIdx)
     {
         SwitchPartySlot(slotIdx);
-        // The highlight is cleared after every drop, whether or not a swap happened.
+        // The selection and highlight are cleared after every drop, whether or not a swap happened.
+        _selectedSlotIdx = ConstHelper.kInvalidValue;
         ResetHighlight();
     }
 }

@@ -101,6 +101,7 @@ public class IgawCtrl
         UnityWeb web = UnityWeb.Instance;
         web.GetProtocol("coupon-reward-state", UnityWeb.GetParam(param), delegate (Dictionary<string, object> dict, int code)
         {
+            DontDestroySingleton<PopupManager>.Instance.HideConnectingPopup();
             if (code == 2)
             {
                 DontDestroySingleton<GameMgr>.Instance.StartCoroutine(SendCouponRewardCoroutine());

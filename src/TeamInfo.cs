@@ -139,6 +139,7 @@ public class TeamInfo {
     public void LevelUp( int charId ) {
         CharacterData data = _teamData.GetCharacterData( charId );
         ++data._level;
+        _owner.questInfo.ProcQuest( QuestClearType.LevelUp );
     }
 
     public bool IsTeammate( int charId ) {

@@ -15,6 +15,9 @@ public class TeammateUi : MainPanelUi
     private int _listCount;
     private bool _activeTeamEditPopup;
     private List<CharacterInfoUi> _allItemUis = new List<CharacterInfoUi>();
+    // The hero each row shows, and whether it was recruited when the row was drawn.
+    private Dictionary<CharacterInfoUi, int> _rowCharIds = new Dictionary<CharacterInfoUi, int>();
+    private Dictionary<CharacterInfoUi, bool> _rowActives = new Dictionary<CharacterInfoUi, bool>();
 
     public override void RegisterEventListener()
     {
@@ -80,7 +83,18 @@ public class TeammateUi : MainPanelUi
     {
         for (int i = 0; i < _allItemUis.Count; ++i)
         {
-            _allItemUis[i].Refresh();
+            CharacterInfoUi itemUi = _allItemUis[i];
+            // A cloud load replaces the team before the scene reloads, so whether the row's hero
+            // is recruited is read again; a row whose answer changed is set up anew.
+            int charId;
+            if (_rowCharIds.TryGetValue(itemUi, out charId) && _rowActives[itemUi] != (DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(charId) != null))
+            {
+                SetRow(itemUi, charId);
+            }
+            else
+            {
+                itemUi.Refresh();
+            }
         }
     }
 
@@ -102,13 +116,20 @@ public class TeammateUi : MainPanelUi
             itemUi.gameObject.SetActive(true);
 
             var resChar = DontDestroySingleton<ResourceMgr>.Instance.characterLoader.GetData(DontDestroySingleton<ResourceMgr>.Instance.characterLoader._myTeamIds[itemIdx]);
-            // A hero without saved data is not recruited yet, so its row offers the join button.
-            bool active = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(resChar._resIdx) != null;
-            itemUi.SetInfo(this, resChar._resIdx, active);
+            SetRow(itemUi, resChar._resIdx);
         }
         else
         {
             itemUi.gameObject.SetActive(false);
         }
+    }
+
+    private void SetRow(CharacterInfoUi itemUi, int charId)
+    {
+        // A hero without saved data is not recruited yet, so its row offers the join button.
+        bool active = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(charId) != null;
+        _rowCharIds[itemUi] = charId;
+        _rowActives[itemUi] = active;
+        itemUi.SetInfo(this, charId, active);
     }
 }

@@ -21,6 +21,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
         private static (string name, AsyncOperation op)? s_pendingScene;
         private static bool s_quitRequested;
+        private static bool s_focusAtLaunch;
 
         internal static float s_time;
         internal static int s_frame;
@@ -52,6 +53,7 @@ namespace UnityEngine
             s_timers.Clear();
             s_pendingScene = null;
             s_quitRequested = false;
+            s_focusAtLaunch = false;
             quit = false;
             s_time = 0f;
             s_frame = 0;
@@ -65,10 +67,12 @@ namespace UnityEngine
             StandInServices.Reset();
         }
 
-        /// <summary>Opens the first scene at once, as the player does at launch.</summary>
+        /// <summary>Opens the first scene at once, as the player does at launch; the app gains focus
+        /// in the first frame, as Unity tells every behaviour.</summary>
         public static void LoadFirstScene(string sceneName)
         {
             SwitchScene(sceneName);
+            s_focusAtLaunch = true;
         }
 
         public static void Step(int frames = 1)
@@ -216,6 +220,11 @@ namespace UnityEngine
                     c._started = true;
                     Send(c, "Start");
                 }
+            }
+            if (s_focusAtLaunch)
+            {
+                s_focusAtLaunch = false;
+                Focus(true);
             }
             foreach (Component c in LiveComponents().ToArray())
             {

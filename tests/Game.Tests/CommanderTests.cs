@@ -101,18 +101,19 @@ public class CommanderTests : GameRun
     }
 
     [Fact]
-    public void ComingBackAfterMinutesAwayPaysBackgroundGoldForTheWholeMinutes()
+    public void StartingAgainMinutesLaterPaysBackgroundGoldForTheWholeMinutes()
     {
         EnterGameScene();
-        Engine.Focus(false);
         CommanderData data = (CommanderData)typeof(CommanderInfo).GetField("_commanderData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game.gameInfo.commanderInfo);
         data._receivedTime = DateTime.UtcNow.AddSeconds(-150).ToString("yyyy/MM/dd HH:mm:ssZ");
-        long gold = Count(ItemIndex.Gold);
+        Engine.Quit();
+        long saved = SaveMgr.LoadClassData<InvenData>("inventory").GetItemData(ItemIndex.Gold)._num;
 
-        Engine.Focus(true);
-        Engine.Step(2);
-        Assert.Equal(gold + 2 * game.gameInfo.GetGoldByBackground(), Count(ItemIndex.Gold));
-        Assert.NotNull(GameObject.Find("PopupParent/MsgPopup(Clone)"));
+        // Started again on the same PlayerPrefs: no focus is sent by hand.
+        Engine.Reset();
+        Engine.LoadFirstScene("PreGameScene");
+        Assert.True(Engine.RunUntil(() => GameObject.Find("PopupParent/MsgPopup(Clone)") != null, 20f));
+        Assert.Equal(saved + 2 * game.gameInfo.GetGoldByBackground(), gold);
         AssertNoExceptions();
     }
 

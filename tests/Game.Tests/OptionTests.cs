@@ -157,6 +157,9 @@ public class OptionTests : GameRun, IDisposable
         Assert.Null(game.gameInfo.teamInfo.GetCharacterData(1));
         Assert.Equal(savedGold, SaveMgr.LoadClassData<InvenData>("inventory").GetItemData(ItemIndex.Gold)._num);
         Assert.DoesNotContain(SaveMgr.LoadClassData<TeamData>("character")._characterList, c => c._charId == 1);
+        // The battle goes on while the message waits for OK.
+        Engine.RunSeconds(20f);
+        AssertNoExceptions();
 
         GameUiCtrl before = UnityEngine.Object.FindObjectOfType<GameUiCtrl>();
         Tap(kMsg + "/Ok");
