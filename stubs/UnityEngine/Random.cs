@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         private static System.Random s_rng = new System.Random();
 
-        /// <summary>Seeds the generator, so that a run can be repeated.</summary>
         /// <summary>0..1, both ends included.</summary>
         public static float value { get { return s_rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 

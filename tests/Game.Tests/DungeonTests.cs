@@ -187,6 +187,9 @@ public class DungeonTests : GameRun
         Tap("PopupParent/MsgPopup(Clone)/OkCancel/Ok");
         Assert.False(game.gameInfo.stageInfo.isVictory);
         Assert.True(Engine.RunUntil(() => game.gameInfo.battleType == BattleType.Stage && GameObject.Find("UI Root/Panels/DungeonPanel") != null, 20f), "not back on the Dungeon tab");
+        Engine.Step(2);
+        Assert.True(GameObject.Find("UI Root/Tabs/DungeonTab").GetComponent<UIToggle>().value);
+        Assert.False(GameObject.Find("UI Root/Tabs/HeroTab").GetComponent<UIToggle>().value);
         Assert.Null(GameObject.Find("PopupParent/DungeonRewardPopup(Clone)"));
         Assert.Equal(red, Count(ItemIndex.RedGrade));
         Assert.True(game.gameInfo.stageInfo.CanEnterDungeon(1));
@@ -199,6 +202,10 @@ public class DungeonTests : GameRun
         EnterGameScene();
         RecruitHeroes(12);
         LevelUpAll(2999);
+        // The enemies' levels follow the heroes'; maxed relics (+100% attack and defence) let the
+        // heroes win every step.
+        game.gameInfo.invenInfo.AddItem(ItemIndex.Gem, 2000, UsePointType.Debug);
+        while (game.gameInfo.relicInfo.GachaRelic() != ConstHelper.kInvalidValue) { }
         OpenDungeonTab();
         Tap(GroupRow(1) + "/GoBt");
         FillThreeTeams();

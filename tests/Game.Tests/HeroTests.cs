@@ -27,6 +27,8 @@ public class HeroTests : GameRun
         Tap(kHeroRow + "/Level5UpBt");
         Assert.Equal(11, hero._level);
         Assert.Equal(before - Enumerable.Range(6, 5).Sum(lv => MathFunc.CalcCharacterLvUp(lv, res._lvUpPrice)), gold);
+        // Ten level-ups finish the "Training" quest (7).
+        Assert.Equal(10, game.gameInfo.questInfo.questList.First(q => q._questId == 7)._clearCount);
 
         game.gameInfo.invenInfo.UseItem(ItemIndex.Gold, gold);
         Tap(kHeroRow + "/LevelUpBt");
@@ -54,6 +56,12 @@ public class HeroTests : GameRun
         from.StandInDragTo(GameObject.Find("PopupParent/FormationEditPopup(Clone)/Slots/1"));
         Engine.Step(2);
         Assert.Equal(new[] { 1, 2 }, team.GetPlacementCharacterList(0).Take(2));
+        // A drop on nothing changes nothing, and the next drags from the same slot still swap.
+        from.StandInDragTo(null);
+        from.StandInDragTo(GameObject.Find("PopupParent/FormationEditPopup(Clone)/Slots/4"));
+        from.StandInDragTo(GameObject.Find("PopupParent/FormationEditPopup(Clone)/Slots/1"));
+        Engine.Step(2);
+        Assert.Equal(new[] { 2, -1, -1, -1, 1 }, team.GetPlacementCharacterList(0).Take(5));
 
         Tap("PopupParent/FormationEditPopup(Clone)/BackArrowBt");
         Assert.NotNull(GameObject.Find("PopupParent/TeamEditPopup(Clone)"));
@@ -162,7 +170,7 @@ public class HeroInfoTests : GameRun
     }
 
     [Fact]
-    public void AnAbilityAtItsLevelCapTiersUpOnceTheHeroHasTheGradeAndASelectedSetIsEquipped()
+    public void AnAbilityAtItsLevelCapTiersUpThenASecondOfItsTypeIsOfferedAndChangedTo()
     {
         CharacterData hero = OpenHeroInfo();
         Tap(kPopup + "/Tabs/AbilityTab");
@@ -181,9 +189,24 @@ public class HeroInfoTests : GameRun
         Tap(row + "/BuyBt");
         Assert.Equal(1, hero._abilitys[0]._treeIdx);
 
+        // A weapon one step from its tree's end offers the hero's second weapon (row 1).
+        string second = kPopup + "/AbilityList/Wrap/1/CharacterInfoAbilityListUi(Clone)";
+        Tap(second + "/BuyBt");
+        Assert.Equal(new[] { abilityId, 10201 }, hero._abilitys.Select(a => a._abilityId));
+        Assert.Equal(abilityId, hero._equipAbilitys[0]);
+        UIButton change = GameObject.Find(kPopup + "/AbilityPanel/ChangeBt").GetComponent<UIButton>();
         Tap(row);
+        Assert.False(change.isEnabled);
+        Tap(second);
+        Assert.True(change.isEnabled);
         Tap(kPopup + "/AbilityPanel/ChangeBt");
-        Assert.Contains(abilityId, hero._equipAbilitys);
+        Assert.Equal(10201, hero._equipAbilitys[0]);
+
+        Tap(kPopup + "/BackArrowBt");
+        Assert.True(Engine.RunUntil(() => game.characterMgr.teamList[0] != null
+            && game.characterMgr.teamList[0].abilitys.Any(a => a._abilityId == 10201), 60f), "the battle hero never got the ability");
+        Engine.Quit();
+        Assert.Equal(10201, SaveMgr.LoadClassData<TeamData>("character").GetCharacterData(1)._equipAbilitys[0]);
         AssertNoExceptions();
     }
 }

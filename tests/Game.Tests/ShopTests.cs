@@ -17,7 +17,7 @@ public class ShopTests : GameRun
 
     private static string Row(int index) { return "UI Root/Panels/ShopPanel/ScrollView/List/" + index + "/ShopListUi(Clone)"; }
 
-    // Rows in shop.json order.
+    // Rows in shop.json order, once hero 1 is recruited: the outfit pack is listed only then.
     private const int kGemPack = 0, kRemoveBanner = 1, kOutfitPack = 2, kAdvGold = 3, kAdvOutfitPiece = 4, kAdvEmblem = 5;
 
     /// <summary>Whether an open popup shows this text.</summary>
@@ -59,6 +59,10 @@ public class ShopTests : GameRun
     public void PurchaseConfirmsTwiceFailsUnpaidAndGrantsThePackOnceTheStoreIsPaid()
     {
         SignInAndEnterGameScene();
+        Tap("UI Root/Tabs/ShopTab");
+        string packName = ResourceMgr.GetCapt("shop_outfit_pack_fire_name");
+        Assert.DoesNotContain(GameObject.Find("UI Root/Panels/ShopPanel").GetComponentsInChildren<UILabel>(), lb => lb.text == packName);
+        Tap("UI Root/Tabs/HeroTab");
         RecruitFirstHero();
         CharacterData hero = game.gameInfo.teamInfo.GetCharacterData(1);
         Tap("UI Root/Tabs/ShopTab");
@@ -82,6 +86,7 @@ public class ShopTests : GameRun
         Buy(kOutfitPack);
         Assert.True(ShownCapt("iap_purchase_complete"));
         Assert.Equal(gems + 50, Count(ItemIndex.Gem));
+        Assert.Equal(50, game.gameInfo.invenInfo.GetItemNumOnly(ItemIndex.GemPaid));
         Assert.Equal(pieces + 10, hero.GetCostumePieceCount(1) + Count(ItemIndex.CostumePiece));
         Assert.False(PlayerPrefs.HasKey("purchase_miss"));
         AssertNoExceptions();
@@ -156,26 +161,27 @@ public class ShopTests : GameRun
         EnterGameScene();
         Tap("UI Root/Tabs/ShopTab");
 
-        Tap(Row(kAdvOutfitPiece) + "/AdvBt");
+        // No hero yet, so no outfit pack row: the rows after it move up one.
+        Tap(Row(kAdvOutfitPiece - 1) + "/AdvBt");
         Assert.True(ShownCapt("costume_piece_is_full"));
         Assert.False(Advertisement.isShowing);
         Tap(kMsgPopup + "/Ok");
 
         Advertisement.StandInNextResult = ShowResult.Skipped;
-        Tap(Row(kAdvEmblem) + "/AdvBt");
+        Tap(Row(kAdvEmblem - 1) + "/AdvBt");
         Assert.True(Advertisement.isShowing);
         Engine.RunSeconds(4f);
         Assert.Equal(0, emblems);
         Assert.Null(GameObject.Find("PopupParent/MsgIconPopup(Clone)"));
 
-        Tap(Row(kAdvEmblem) + "/AdvBt");
+        Tap(Row(kAdvEmblem - 1) + "/AdvBt");
         Engine.RunSeconds(4f);
         Assert.Equal(1, emblems);
         Assert.True(ShownCapt("ads_reward_title"));
         Assert.NotNull(game.gameInfo.etcInfo.etcData.GetShopAdvData(6));
         Tap("PopupParent/MsgIconPopup(Clone)/OkBt");
 
-        Tap(Row(kAdvEmblem) + "/AdvBt");
+        Tap(Row(kAdvEmblem - 1) + "/AdvBt");
         Assert.False(Advertisement.isShowing);
         Engine.RunSeconds(4f);
         Assert.Equal(1, emblems);
@@ -265,6 +271,7 @@ public class ShopTests : GameRun
         Engine.RunSeconds(1f);
         Assert.Equal(red + 5, Count(ItemIndex.RedGrade));
         Assert.True(ShownCapt("coupon_reward"));
+        Assert.Null(GameObject.Find("PopupParent/ConnectingPopup(Clone)"));
         AssertNoExceptions();
     }
 
