@@ -87,7 +87,7 @@ public class TeammateUi : MainPanelUi
             // A cloud load replaces the team before the scene reloads, so whether the row's hero
             // is recruited is read again; a row whose answer changed is set up anew.
             int charId;
-            if (_rowCharIds.TryGetValue(itemUi, out charId) && _rowActives[itemUi] != (DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(charId) != null))
+            if (_rowCharIds.TryGetValue(itemUi, out charId) && _rowActives[itemUi] != DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.IsTeammate(charId))
             {
                 SetRow(itemUi, charId);
             }
@@ -127,7 +127,7 @@ public class TeammateUi : MainPanelUi
     private void SetRow(CharacterInfoUi itemUi, int charId)
     {
         // A hero without saved data is not recruited yet, so its row offers the join button.
-        bool active = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(charId) != null;
+        bool active = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.IsTeammate(charId);
         _rowCharIds[itemUi] = charId;
         _rowActives[itemUi] = active;
         itemUi.SetInfo(this, charId, active);
