@@ -73,10 +73,12 @@ public class AdsCtrl
     // UnityEngine.Advertisements.ShowOptions 로 등록해 결과를 받아 뭔가 하고 싶으면 등록하자
 	void OnUnityAdsResultCb(ShowResult result)
 	{
-        // Skipped or failed views return here, leaving IsPlaying true and the finish callback
-        // uncalled.
+        // Skipped or failed views end the play without the finish callback, so no reward is paid.
         if(result != ShowResult.Finished)
+        {
+            IsPlaying = false;
             return ;
+        }
 
         ProcResult(false);
 	}

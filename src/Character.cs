@@ -459,9 +459,10 @@ public class Character : MonoBehaviour
         _moved = false;
         _status.Reset();
 
-        // Level is taken from team data even for enemies, which would drop any boss level bonus
-        // applied in Init.
-        _lv = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.teamData.GetCharacterLv(_charId);
+        // Only allies take their level from team data; enemies keep the level (and boss bonus)
+        // given in Init.
+        if (_isEnemy == false)
+            _lv = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.teamData.GetCharacterLv(_charId);
         // Reads status before ResetDataFromCharacterData below, so it uses the grade and abilities
         // still held from before the reset.
         _maxHp = GetStatusValue(StatusIndex.Hp, SkillApplyPoint.kAlways);
@@ -537,9 +538,9 @@ public class Character : MonoBehaviour
             bool isAliveFrontLine = DontDestroySingleton<GameMgr>.Instance.characterMgr.IsAliveFrontLine(targetChar.isEnemy);
             Res.Character resChar = DontDestroySingleton<ResourceMgr>.Instance.characterLoader.GetData(targetChar.charId);
             Res.Element resElement = DontDestroySingleton<ResourceMgr>.Instance.elementLoader.GetData(resChar._elementId);
-            // initAttacker stays invalid only for a range-1 attacker standing behind the front
-            // line while the target's front line is alive; that blocks counterattacks and
-            // attacker-only chase rules.
+            // initAttacker stays invalid only when the target has range 1 and this attacker stands
+            // behind its own living front line, out of the target's reach (the rule SearchVictim
+            // applies); that blocks counterattacks and attacker-only chase rules.
             if (resElement._atkRng != 1 || !isAliveFrontLine || this._slotIdx < ConstHelper.kFrontLineCount)
             {
                 initAttacker = _slotIdx;
@@ -900,6 +901,7 @@ public class Character : MonoBehaviour
         {
             _currHp = _maxHp;
         }
+        RefreshAbility(SkillApplyPoint.kHpChange);
 
         RefreshBattleStatusUi();
         CommonUtil.AddDamageLabelEffect(ConstHelper.kHealUiPfName, MathFunc.CalcNumber(healAmount), _myTf);

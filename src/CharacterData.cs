@@ -236,7 +236,7 @@ public class CharacterData {
         if ( idx < 0 ) {
             CostumeData data = new CostumeData();
             data._costumeId = costumeId;
-            data._pieceCnt = count;
+            data._pieceCnt = Mathf.Min( count, data.RemainCount( ConstHelper.kInvalidValue ) );
             data._owned = false;
             data._lv = 0;
             data._consumedPieceCnt = 0;

@@ -212,6 +212,9 @@ public class CharacterInfoAbilityListUi : MonoBehaviour
         // 필살기일경우
         else if (resAbility.loaderType == Res.LoaderType.kTurnSkillLoader)
         {
+            // A reused row may have hidden these for a support skill.
+            NGUITools.SetActiveSelf(_statTitleLb.gameObject, true);
+            NGUITools.SetActiveSelf(_statLb.gameObject, true);
             Res.TurnSkill turnSkill = resAbility as Res.TurnSkill;
             _statTitleLb.text = "Turn";
             _statLb.text = turnSkill._turn.ToString();

@@ -91,6 +91,8 @@ public class CharacterInfoCostumeListUi : MonoBehaviour
         // 코스튬을 가지고 있지 않다면
         if(!hasCostume)
         {
+            // A reused row may have hidden these for a max-level or owned costume.
+            NGUITools.SetActiveSelf(_buyUi, true);
             _buyBtLb.text = ResourceMgr.GetCapt("buy");
             _buyConditionTitleLb.text = ResourceMgr.GetCapt("buy_condition");
             _lvTitleLb.text = string.Format(ConstHelper.kLevelFormat, 1);
@@ -99,6 +101,8 @@ public class CharacterInfoCostumeListUi : MonoBehaviour
             for(int i = 0; i < resCostume._buyItemTypes.Count; ++i)
             {
                 ItemIndex type = resCostume._buyItemTypes[i];
+                NGUITools.SetActiveSelf(_reqItemCounts[i].gameObject, true);
+                NGUITools.SetActiveSelf(_reqItemSps[i].gameObject, true);
                 _reqItemCounts[i].text = resCostume._buyItemCounts[i].ToString();
                 
                 if(type == ItemIndex.CostumePiece)
@@ -128,6 +132,7 @@ public class CharacterInfoCostumeListUi : MonoBehaviour
             }
             else
             {
+                NGUITools.SetActiveSelf(_buyUi, true);
                 _buyBtLb.text = ResourceMgr.GetCapt("enhance");
 
                 // Enhancing needs only costume pieces, so only the first requirement slot stays

@@ -204,6 +204,9 @@ public class CharacterInfoAbilityMgrData {
                 return inId == abilityId;
             });
             if (abilityIdx < 0) {
+                // A new type resets the one-per-run limit before this entry may use it.
+                if (abilityType != beforeType)
+                    skip = false;
                 if (sameAbility == null) {
                     // 중복된 Ability가 없을 경우
                     if(abilityType != beforeType)
@@ -224,9 +227,6 @@ public class CharacterInfoAbilityMgrData {
                         }
                     }
                 }                
-                // A new type resets the one-per-run limit.
-                if (abilityType != beforeType)
-                    skip = false;
             }
             beforeType = abilityType;
         }

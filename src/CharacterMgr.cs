@@ -89,9 +89,10 @@ public class CharacterMgr {
 		}
 
 		var		currChara	= targetList[slotIdx];
-		// The previous occupant is uninitialised before its slot entry is replaced.
+		// The previous occupant is uninitialised and destroyed before its slot entry is replaced.
 		if (currChara != null) {
 			currChara.Uninit();
+			ResourceMgr.DestroyGameObj(currChara.gameObject, 0f);
 		}
 		targetList[slotIdx] = chara;
 

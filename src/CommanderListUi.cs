@@ -234,9 +234,9 @@ public class CommanderListUi : MonoBehaviour
                 return false;
             }
 
-            // The five-level total is always checked against gold, whatever item this skill levels
-            // with.
-            if (!DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.IsHaveItem(ItemIndex.Gold, calcLevelPrice))
+            // The five-level total is checked against the item this skill levels with, the one
+            // Level5UpBt pays with.
+            if (!DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.IsHaveItem(_resData._lvUpItemIndex, calcLevelPrice))
             {
                 return false;
             }

@@ -118,8 +118,8 @@ public class CommanderUi : MainPanelUi {
 			if(_activeAttackBtTw.enabled) {
 				_activeAttackBt.isEnabled = false;
 				_activeAttackBtTw.enabled = false;
-				// This resets the open button, not the attack button, to its normal scale.
-				_activeAttackOpenBt.transform.localScale = Vector3.one;
+				// The stopped pulse leaves the attack button at its normal scale.
+				_activeAttackBtTw.transform.localScale = Vector3.one;
 			}
 		}
 		else {

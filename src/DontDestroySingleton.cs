@@ -49,7 +49,8 @@ public abstract class DontDestroySingleton<T> : MonoBehaviour where T : DontDest
     /// </summary>
     private void Awake()
     {
-        if (_instance == null)
+        // Instance may already have found this very object before its Awake ran.
+        if (_instance == null || _instance == this)
         {
             _instance = this as T;
             _instance.SingletonAwaked();

@@ -128,6 +128,10 @@ public class DungeonBattleListPopup : Popup {
 
       listUi.gameObject.SetActive(true);
       listUi.SetInfo(data._slotIdx, data._charId);
+      // A row drawn again keeps the damage tallied so far.
+      if(_totalAccumAtkCnt > 0) {
+        listUi.Refresh(data._slotIdx, data._accumAtk, (float)data._accumAtk / (float)_totalAccumAtk, data._accumAtkCnt, (float)data._accumAtkCnt / (float)_totalAccumAtkCnt);
+      }
     } else {
       listUi.gameObject.SetActive(false);
     }

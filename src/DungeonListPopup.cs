@@ -112,8 +112,8 @@ public class DungeonListPopup : Popup
             }
         }
 
-        // Frame and star sprites are never hidden. Slots past the party count only hide the
-        // element, icon, name and level, so frames keep their last sprite.
+        // Frame and star sprites are never hidden. Slots past the party count hide the element,
+        // icon, name and level, and show the empty frame with no stars.
         for (int i = 0; i < _frameSps.Length; i++)
         {
             bool isActiveUi = false;
@@ -135,6 +135,11 @@ public class DungeonListPopup : Popup
                 _starSps[i].spriteName = gradeData._starSpName;
                 _charNameLbs[i].text = ResourceMgr.GetCapt(charData._nameCaptId);
                 _charLvLbs[i].text = string.Format(ConstHelper.kLevelFormat, teamCharData._level);
+            }
+            else
+            {
+                _frameSps[i].spriteName = "Frame_slot_character";
+                _starSps[i].spriteName = string.Empty;
             }
 
             NGUITools.SetActiveSelf(_elementSps[i].gameObject, isActiveUi);

@@ -114,6 +114,7 @@ public class DungeonRewardPopup : Popup
 
         if(!string.IsNullOrEmpty(_popupData._desc))
         {
+            NGUITools.SetActiveSelf(_descLb.gameObject, true);
             _descLb.text = ResourceMgr.GetCapt(_popupData._desc);
         }
         else

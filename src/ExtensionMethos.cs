@@ -19,7 +19,10 @@ public static class ExtensionMethos
         {
             try
             {
-                return (float)(double)(object)dict[key];
+                object value = dict[key];
+                if (value is int || value is long)
+                    return (float)System.Convert.ToInt64(value);
+                return (float)(double)value;
             }
             catch (System.InvalidCastException)
             {
@@ -113,16 +116,18 @@ public static class ExtensionMethos
 
     public static string ToCommaString(this Vector3 vec)
     {
-        return vec.x.ToString() + "," + vec.y.ToString() + "," + vec.z.ToString();
+        System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+        return vec.x.ToString(invariant) + "," + vec.y.ToString(invariant) + "," + vec.z.ToString(invariant);
     }
 
     public static Vector3 ToVector3(this string str)
     {
         string[] strVec = str.Split(',');
+        System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
         return new Vector3(
-            float.Parse(strVec[0]),
-            float.Parse(strVec[1]),
-            float.Parse(strVec[2]));
+            float.Parse(strVec[0], invariant),
+            float.Parse(strVec[1], invariant),
+            float.Parse(strVec[2], invariant));
     }
 
     public static string SubStringCustom(this string srcText, int startIdx, int length)
@@ -158,29 +163,28 @@ public static class ExtensionMethos
                 {
                     while (true)
                     {
-                        if (srcTextBytes[realStartIdx] >= 128) //UTF-8 체계상 128부터 아스키 문자가 아님. 
-                            realStartIdx += 1;
-
                         realStartIdx += 1;
+                        // UTF-8 continuation bytes (10xxxxxx) belong to the character before
+                        // them; a Korean character takes three bytes.
+                        while (realStartIdx < maxLength && (srcTextBytes[realStartIdx] & 0xC0) == 0x80)
+                            realStartIdx += 1;
 
                         if (realStartIdx >= startIdx)
                         {
                             if (realStartIdx > startIdx)
-                                --length;
+                                length -= realStartIdx - startIdx;
 
                             break;
                         }
                     }
                 }
 
-                int byteCount = 0;
-                for (; byteCount < length; ++byteCount)
-                {
-                    if (srcTextBytes[realStartIdx + byteCount] >= 128)
-                        ++byteCount;
-                }
+                // An end that falls inside a character leaves that character out.
+                int byteCount = length;
+                while (byteCount > 0 && realStartIdx + byteCount < maxLength && (srcTextBytes[realStartIdx + byteCount] & 0xC0) == 0x80)
+                    --byteCount;
 
-                dummyLength = (byteCount <= length) ? byteCount : byteCount - 2;
+                dummyLength = byteCount;
 
                 if (dummyLength >= 1)
                     return utf8.GetString(srcTextBytes, realStartIdx, dummyLength);

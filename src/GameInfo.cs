@@ -396,7 +396,7 @@ public class GameInfo
                 num2 = costume.RemainCount(num2);
             }
             int costumePieceCount = characterData.GetCostumePieceCount(costumeId);
-            if (costumePieceCount + count >= num2)
+            if (costumePieceCount + count > num2)
             {
                 flag = true;
                 int num3 = num2 - costumePieceCount;

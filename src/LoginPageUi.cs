@@ -99,11 +99,11 @@ public class LoginPageUi : PregamePageUi
         {
             ShowVersionMsgAndExit();
         }
-        else if (fbVersion.Minor > curVersion.Minor)
+        else if (fbVersion.Major == curVersion.Major && fbVersion.Minor > curVersion.Minor)
         {
             ShowVersionMsgAndExit();
         }
-        else if (fbVersion.Build > curVersion.Build)
+        else if (fbVersion.Major == curVersion.Major && fbVersion.Minor == curVersion.Minor && fbVersion.Build > curVersion.Build)
         {
             ShowVersionMsgAndExit();
         }

@@ -158,9 +158,8 @@ public class MathFunc
     {
         long mok = value / maxValue;
 
-        double ramain = ((double)value / (double)maxValue);
-        ramain -= mok;
-        long ramainValue = (long)(ramain * 100);
+        // Whole-number math, so a fraction such as 1140 / 1000 is not truncated one too low.
+        long ramainValue = (value - mok * maxValue) * 100 / maxValue;
 
         string ramainStr = string.Empty;
         if (ramainValue >= 10)

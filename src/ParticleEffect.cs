@@ -36,7 +36,9 @@ public class ParticleEffect : MonoBehaviour
 
     public void SetStartColor(Color color, string secondColorStr = null)
     {
-        SetStartColor(ps, color);
+        // The main system may be unassigned, as Update allows.
+        if (ps != null)
+            SetStartColor(ps, color);
 
         for (int i = 0; i < _childrenPs.Length; i++)
         {

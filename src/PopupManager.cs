@@ -443,7 +443,9 @@ public class PopupManager : DontDestroySingleton<PopupManager>
             ForceHidePopup(idxArray[i]);
         }
 
-        // Uninit also drops the connecting popup reference and resets the index counter to zero.
+        // Uninit also drops the connecting popup reference, so the notice is hidden first, and
+        // resets the index counter to zero.
+        HideConnectingPopup();
         Uninit();
         Debug.Log("PopupManager ForceHidePopup Complete!");
     }

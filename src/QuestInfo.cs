@@ -102,9 +102,11 @@ public class QuestInfo
 
     public void SyncClouadData(string cloudData)
     {
-        // Replaces progress only; the claimable set is not rebuilt here, so it keeps the ids found
-        // before the sync.
+        // The claimable set is rebuilt from the synced progress, as FirstSetting does.
         _questsData = PlayerPrefsSerializer.Decode<QuestsData>(cloudData);
+        _questRewardCountList.Clear();
+        for (int i = 0; i < _questsData._questList.Count; i++)
+            CheckAndAddRewardCount(_questsData._questList[i], null);
     }
 
     public void Update()
@@ -223,6 +225,10 @@ public class QuestInfo
             Debug.Log("Not enough count");
             return;
         }
+
+        // A one-shot quest pays once.
+        if (!resData._loop && data._received)
+            return;
 
         if (resData._loop)
             data._clearCount -= resData._clearValue;

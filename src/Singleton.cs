@@ -34,7 +34,8 @@ public abstract class SingletonMono <T> : MonoBehaviour where T : SingletonMono 
  
     void Awake ()
     {
-        if (mInstance == null)
+        // Instance may already have found this very object before its Awake ran.
+        if (mInstance == null || mInstance == this)
         {
             mInstance = this as T;
             mInstance.SingletonAwaked();

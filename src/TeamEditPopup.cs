@@ -117,15 +117,16 @@ public class TeamEditPopup : Popup
     private void UpdateSlot(int idx, int charId)
     {
         NGUITools.SetActiveSelf(_highlightGos[idx], _selectedSlotIdx == idx);
-        // The info panel shows only while a slot is selected, and only when the slot being drawn
-        // holds a character.
-        NGUITools.SetActiveSelf(_selectCharUi, _selectedSlotIdx != ConstHelper.kInvalidValue && charId != ConstHelper.kInvalidValue);
+        // The info panel shows only while a slot is selected, and only when the selected slot
+        // holds a character, whichever slot is being drawn.
+        NGUITools.SetActiveSelf(_selectCharUi, _selectedSlotIdx != ConstHelper.kInvalidValue && _simpleTeamArr[_selectedSlotIdx] != ConstHelper.kInvalidValue);
 
         if (charId == ConstHelper.kInvalidValue)
         {
             _charSps[idx].spriteName = string.Empty;
             _elementSps[idx].spriteName = string.Empty;
             _charNames[idx].text = string.Empty;
+            _frameSps[idx].spriteName = "Frame_slot_character";
             _starSps[idx].spriteName = string.Empty;
             _formationBuffUis[idx].UpdateUi(null);
         }

@@ -80,10 +80,13 @@ public class TeamInfo {
     }
 
     /// <summary>
-    /// The decoded data skips InitSubData and the null-list backfills done by LoadDataFromLocal.
+    /// The decoded data is saved and loaded back, so it gets InitSubData and the null-list
+    /// backfills done by LoadDataFromLocal.
     /// </summary>
     public void SyncClouadData( string cloudData ) {
         _teamData = PlayerPrefsSerializer.Decode<TeamData>( cloudData );
+        SaveDataToLocal();
+        LoadDataFromLocal();
     }
 
     void InitSubData() {
@@ -272,10 +275,13 @@ public class TeamInfo {
                     break;
                 }
             }
+
+            // A full team has no slot to add to, as in ChangeTeamCharacter.
+            if ( findSlotIdx < 0 ) {
+                return;
+            }
         }
 
-        // Also covers an empty origCharId on a full team: the search for kInvalidValue then finds
-        // nothing and the index becomes -1.
         if ( findSlotIdx < 0 ) {
             findSlotIdx = data._placementCharacterList.FindIndex( ( temp ) => {
                 return origCharId == temp;

@@ -32,6 +32,10 @@ public class UIScrollBounds : MonoBehaviour
             widget.pivot = UIWidget.Pivot.Left;
         }
 
-        transform.localPosition = new Vector3(0f, wrapContent.itemSize / 2f, 0f);
+        // The first item is centred on the origin, so the pivot edge sits half an item before it.
+        if (scrollView.movement == UIScrollView.Movement.Horizontal)
+            transform.localPosition = new Vector3(-wrapContent.itemSize / 2f, 0f, 0f);
+        else
+            transform.localPosition = new Vector3(0f, wrapContent.itemSize / 2f, 0f);
     }
 }

@@ -37,6 +37,8 @@ public class UnityServiceCtrl
 
     public UnityServiceCtrl()
     {
+        // Values that arrive after FetchAsync has read them are applied when they come.
+        RemoteSettings.Updated += HandleRemoteUpdate;
     }
 
     public void FetchAsync()

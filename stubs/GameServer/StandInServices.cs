@@ -2,6 +2,7 @@
 // services, saved games, IGAWorks, the game server) back to a fresh device and fresh accounts, for
 // a test that starts a fresh engine. The saved-games file is left alone (its path is per test).
 using IgaworksUnityAOS;
+using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 
@@ -17,5 +18,6 @@ public static class StandInServices
 		GooglePlaySavedGamesManager.StandInReset();
 		IgaworksUnityPluginAOS.StandInReset();
 		UnityWeb.StandInReset();
+		RemoteSettings.StandInReset();
 	}
 }

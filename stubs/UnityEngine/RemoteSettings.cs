@@ -1,7 +1,8 @@
 // Stand-in for Unity Remote Settings (UnityEngine.RemoteSettings): serves the values of its own
 // settings file, Resources/remote-settings.json (one flat JSON object: key -> bool, number or string),
-// as Unity serves the values of the last fetch. Only the reads the game makes: GetBool, GetString.
+// as Unity serves the values of the last fetch. Only what the game uses: GetBool, GetString, Updated.
 // A missing key, or a value of another type, gives the caller's default, as in Unity.
+// The settings arrive once, on a later frame after the first listener subscribes to Updated.
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -10,6 +11,30 @@ namespace UnityEngine
 	public static class RemoteSettings
 	{
 		const string kSettingsPath = "remote-settings";
+
+		public delegate void UpdatedEventHandler();
+
+		static UpdatedEventHandler s_updated;
+		static bool s_fetched;
+
+		public static event UpdatedEventHandler Updated
+		{
+			add
+			{
+				s_updated += value;
+				if (s_fetched)
+					return;
+				s_fetched = true;
+				Engine.Later(() => { if (s_updated != null) s_updated(); });
+			}
+			remove { s_updated -= value; }
+		}
+
+		public static void StandInReset()
+		{
+			s_updated = null;
+			s_fetched = false;
+		}
 
 		public static bool GetBool(string key, bool defaultValue = false)
 		{
