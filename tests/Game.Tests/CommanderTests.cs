@@ -135,6 +135,9 @@ public class CommanderTests : GameRun
         long after = Count(ItemIndex.Gem);
         Tap("UI Root/Panels/QuestPanel/ReceiveAllBt");
         Assert.Equal(after, Count(ItemIndex.Gem));
+        // A repeated claim of the one-shot quest, as a second click on its row makes.
+        game.gameInfo.questInfo.ProcReward(2);
+        Assert.Equal(after, Count(ItemIndex.Gem));
         AssertNoExceptions();
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -163,6 +164,13 @@ public class DungeonTests : GameRun
         TapItem(ListCell(kThreeTeamEdit, 0), 0);
         Assert.Equal(1, game.gameInfo.teamInfo.threeTeamPlacements[0]._placementCharacterList[0]);
         Assert.Equal(2, game.gameInfo.teamInfo.threeTeamPlacements[1]._placementCharacterList[0]);
+
+        // A team whose places are all taken has none for a hero added to an empty slot.
+        List<int> full = game.gameInfo.teamInfo.threeTeamPlacements[2]._placementCharacterList;
+        for (int i = 0; i < full.Count; i++)
+            full[i] = 10 + i;
+        game.gameInfo.teamInfo.ChangeDungeon3TeamCharacter(2, ConstHelper.kInvalidValue, 3);
+        Assert.Equal(new[] { 10, 11, 12, 13, 14, 15 }, full);
         AssertNoExceptions();
     }
 

@@ -50,6 +50,8 @@ public class HeroTests : GameRun
         Tap("PopupParent/TeamEditPopup(Clone)/Slots/0");
         Tap("UI Root/Panels/HeroPanel/ScrollView/List/1/CharacterInfoUi(Clone)");
         Assert.Equal(new[] { 2, 1 }, team.GetPlacementCharacterList(0).Take(2));
+        // The selected hero's panel stays shown though the last slots are empty.
+        Assert.NotNull(GameObject.Find("PopupParent/TeamEditPopup(Clone)/SelectCharUi"));
 
         Tap("PopupParent/TeamEditPopup(Clone)/FormationBt");
         UISlotDragDropItem from = GameObject.Find("PopupParent/FormationEditPopup(Clone)/Slots/0").GetComponent<UISlotDragDropItem>();
@@ -188,6 +190,10 @@ public class HeroInfoTests : GameRun
 
         Tap(row + "/BuyBt");
         Assert.Equal(1, hero._abilitys[0]._treeIdx);
+        // Row 2 showed the support skill and now shows the turn skill with its turn count.
+        GameObject turnCount = GameObject.Find(kPopup + "/AbilityList/Wrap/2/CharacterInfoAbilityListUi(Clone)/StatLb");
+        Assert.NotNull(turnCount);
+        Assert.Equal(DontDestroySingleton<ResourceMgr>.Instance.turnSkillLoader.GetData(20101)._turn.ToString(), turnCount.GetComponent<UILabel>().text);
 
         // A weapon one step from its tree's end offers the hero's second weapon (row 1).
         string second = kPopup + "/AbilityList/Wrap/1/CharacterInfoAbilityListUi(Clone)";

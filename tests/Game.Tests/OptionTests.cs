@@ -320,6 +320,15 @@ public class OptionTests : GameRun, IDisposable
         Assert.Equal(parts[9], info.emblemInfo.TranslateSaveData());
         Assert.Equal(localParts[10], info.dungeonEnemyInfo.TranslateSaveData());
         Assert.Equal(localParts[10], PlayerPrefs.GetString("dungeonEnemy"));
+
+        // A backup from before the dungeon teams gets the team lists that a local load gives.
+        TeamData older = PlayerPrefsSerializer.Decode<TeamData>(parts[3]);
+        older._dungeonPlacements = null;
+        older._threeTeamPlacements = null;
+        parts[3] = PlayerPrefsSerializer.Encode(older);
+        info.SyncClouadData(string.Join(";", parts));
+        Assert.Equal(ConstHelper.kTeamSlotCount, info.teamInfo.teamData._dungeonPlacements.Count);
+        Assert.Equal(ConstHelper.kThreeBattleMaxTeamCount, info.teamInfo.threeTeamPlacements.Count);
         AssertNoExceptions();
     }
 

@@ -173,6 +173,7 @@ public class ShopTests : GameRun
         Engine.RunSeconds(4f);
         Assert.Equal(0, emblems);
         Assert.Null(GameObject.Find("PopupParent/MsgIconPopup(Clone)"));
+        Assert.False(game.adsCtrl.IsPlaying);
 
         Tap(Row(kAdvEmblem - 1) + "/AdvBt");
         Engine.RunSeconds(4f);

@@ -95,6 +95,12 @@ public class StageTests : GameRun
 
         Assert.True(Engine.Tap(Engine.PathOf(enemy.gameObject)));
         Assert.True(Engine.RunUntil(() => gold >= before + touchGold, 5f), "no touch gold");
+
+        // Enemies made again replace the ones in their slots, which leave the scene.
+        Character[] old = game.characterMgr.enemyList.Where(e => e != null).ToArray();
+        game.InstantiateEnemy();
+        Engine.Step(2);
+        Assert.All(old, e => Assert.True(e == null, "a replaced enemy stayed in the scene"));
         AssertNoExceptions();
     }
 
