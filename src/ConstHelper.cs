@@ -140,4 +140,9 @@ public class ConstHelper
     /// Index 0 is empty so that the array can be indexed by a level starting at 1.
     /// </summary>
     public static string[] kCommanderAtkSpNames = new string[] {string.Empty, "Icon_commander_atk", "Icon_commander_atk", "Icon_commander_atk"};
+
+    /// <summary>
+    /// Frame of a team slot that holds no character.
+    /// </summary>
+    public static string kEmptySlotFrameSpName = "Frame_slot_character";
 }

@@ -138,7 +138,7 @@ public class DungeonListPopup : Popup
             }
             else
             {
-                _frameSps[i].spriteName = "Frame_slot_character";
+                _frameSps[i].spriteName = ConstHelper.kEmptySlotFrameSpName;
                 _starSps[i].spriteName = string.Empty;
             }
 

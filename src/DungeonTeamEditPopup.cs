@@ -118,7 +118,7 @@ public class DungeonTeamEditPopup : Popup
             _elementSps[idx].spriteName = string.Empty;
             _charNames[idx].text = string.Empty;
             _charLvLbs[idx].text = string.Empty;
-            _frameSps[idx].spriteName = "Frame_slot_character";
+            _frameSps[idx].spriteName = ConstHelper.kEmptySlotFrameSpName;
             _starSps[idx].spriteName = string.Empty;
 
             _formationBuffUis[idx].UpdateUi(null);

@@ -123,7 +123,7 @@ public class FormationEditPopup : Popup
             _starSps[idx].spriteName = string.Empty;
             _formationBuffUis[idx].UpdateUi(null);
             // An empty slot uses a fixed frame sprite instead of a grade frame.
-            _frameSps[idx].spriteName = "Frame_slot_character";
+            _frameSps[idx].spriteName = ConstHelper.kEmptySlotFrameSpName;
         }
         else
         {

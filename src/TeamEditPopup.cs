@@ -126,7 +126,7 @@ public class TeamEditPopup : Popup
             _charSps[idx].spriteName = string.Empty;
             _elementSps[idx].spriteName = string.Empty;
             _charNames[idx].text = string.Empty;
-            _frameSps[idx].spriteName = "Frame_slot_character";
+            _frameSps[idx].spriteName = ConstHelper.kEmptySlotFrameSpName;
             _starSps[idx].spriteName = string.Empty;
             _formationBuffUis[idx].UpdateUi(null);
         }
