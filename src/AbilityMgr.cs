@@ -36,8 +36,8 @@ public class AbilityMgr {
 	#region support skill
 	public bool ExistActionSkill(string action) {
 		bool result = _supportActionSkills.Exists((string skillId)=> {
-			Res.SupportSkill temp = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(skillId);
-			return temp._action == action;
+			Res.SupportSkill skill = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(skillId);
+			return skill._action == action;
 		});
 
 		return result;
@@ -113,11 +113,11 @@ public class AbilityMgr {
 		} else {
 			List<string> removeList = new List<string>();
 			for (int i = 0; i < _supportActionSkills.Count; ++i) {
-				Res.SupportSkill temp = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(_supportActionSkills[i]);
+				Res.SupportSkill skill = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(_supportActionSkills[i]);
 				// Removes a skill only if every bit of its apply point is inside pointMask, so a
 				// skill spanning several points survives a partial clear.
-				if (temp._applyPoint == (pointMask & temp._applyPoint)) {
-					removeList.Add(temp._id);
+				if (skill._applyPoint == (pointMask & skill._applyPoint)) {
+					removeList.Add(skill._id);
 				}
 			}
 
@@ -131,9 +131,9 @@ public class AbilityMgr {
 		} else {
 			List<string> removeList = new List<string>();
 			for (int i = 0; i < _applyPointStatBuffSkills.Count; ++i) {
-				Res.SupportSkill temp = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(_applyPointStatBuffSkills[i]);
-				if (temp._applyPoint == (pointMask & temp._applyPoint)) {
-					removeList.Add(temp._id);
+				Res.SupportSkill skill = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(_applyPointStatBuffSkills[i]);
+				if (skill._applyPoint == (pointMask & skill._applyPoint)) {
+					removeList.Add(skill._id);
 				}
 			}
 
@@ -255,15 +255,15 @@ public class AbilityMgr {
 		for (int i = 0; i < resSkill._buffArea.Count; ++i) {
 			int index = resNeighbor.GetIndex(resSkill._buffArea[i]);
 			if (index != ConstHelper.kInvalidValue) {
-				Character temp = targetList[index] as Character;
-				if (temp == null || temp.isDead) {
+				Character target = targetList[index];
+				if (target == null || target.isDead) {
 					continue;
 				}
 
 				if (isDead && resSkill._turn == 0) {
-					temp.RemoveSkill(resSkill);
+					target.RemoveSkill(resSkill);
 				} else {
-					temp.AddSkill(resSkill);
+					target.AddSkill(resSkill);
 				}
 			}
 		}
@@ -311,13 +311,13 @@ public class AbilityMgr {
 
 	public void ProcSupportActionSkill(SkillApplyPoint pointMask) {
 		for (int i = 0; i < _supportActionSkills.Count; ++i) {
-			Res.SupportSkill temp = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(_supportActionSkills[i]);
-			if (temp._applyPoint != (pointMask & temp._applyPoint)) {
+			Res.SupportSkill skill = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(_supportActionSkills[i]);
+			if (skill._applyPoint != (pointMask & skill._applyPoint)) {
 				continue;
 			}
 
-			if (temp._action == ConstHelper.kSkillActionHeal) {
-				_owner.Heal(temp._actionValue);
+			if (skill._action == ConstHelper.kSkillActionHeal) {
+				_owner.Heal(skill._actionValue);
 			}
 		}
 	}
@@ -359,9 +359,9 @@ public class AbilityMgr {
 		// Matches the owned ability by category rather than exact id, so a leveled variant of the
 		// same ability still supplies its level. A FindIndex result of -1 would make the indexer
 		// below throw.
-		int idx = _ownerAbilitys.FindIndex((AbilityData temp)=> {
-			int tempCategory = CommonUtil.GetAbilityCategory(temp._abilityId);
-			return tempCategory == category;
+		int idx = _ownerAbilitys.FindIndex((AbilityData ability)=> {
+			int abilityCategory = CommonUtil.GetAbilityCategory(ability._abilityId);
+			return abilityCategory == category;
 		});
 
 		int level = _ownerAbilitys[idx]._level;
@@ -385,7 +385,7 @@ public class AbilityMgr {
 				int index = resNeighbor.GetIndex(FormationDirectionType.North);
 
 				if (index != ConstHelper.kInvalidValue) {
-					Character up = allyList[index] as Character;
+					Character up = allyList[index];
 					if (up != null && up.isDead == false) {
 						up.Heal(healHp);
 					}
@@ -393,7 +393,7 @@ public class AbilityMgr {
 
 				index = resNeighbor.GetIndex(FormationDirectionType.South);
 				if (index != ConstHelper.kInvalidValue) {
-					Character down = allyList[index] as Character;
+					Character down = allyList[index];
 					if (down != null && down.isDead == false) {
 						down.Heal(healHp);
 					}
@@ -429,8 +429,8 @@ public class AbilityMgr {
 			if (resTurnSkill._statType == "dmg") {
 				propertyDamage = (int)(damage * ratio);
 			}
-			string temp = ResourceMgr.GetCapt(DontDestroySingleton<ResourceMgr>.Instance.turnSkillLoader.GetData(resTurnSkill._id)._nameCaptId);
-			_owner.ShowSpeechBubble(temp, string.Empty);
+			string skillName = ResourceMgr.GetCapt(DontDestroySingleton<ResourceMgr>.Instance.turnSkillLoader.GetData(resTurnSkill._id)._nameCaptId);
+			_owner.ShowSpeechBubble(skillName, string.Empty);
 			activateSkill = true;
 		}
 
@@ -450,8 +450,8 @@ public class AbilityMgr {
 	/// Only that first skill is used.
 	/// </summary>
 	public bool IsMultiAtk(int atkCount) {
-		string skillId = _supportActionSkills.Find((string temp)=> {
-			var skill = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(temp);
+		string skillId = _supportActionSkills.Find((string id)=> {
+			var skill = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(id);
 			return skill._action == ConstHelper.kSkillActionMultiAtk;
 		});
 
@@ -466,8 +466,8 @@ public class AbilityMgr {
 	}
 
 	public bool ExistActionSkill(ArmyType armyType) {
-		bool result = _supportActionSkills.Exists((string temp)=> {
-			Res.SupportSkill skill = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(temp);
+		bool result = _supportActionSkills.Exists((string skillId)=> {
+			Res.SupportSkill skill = DontDestroySingleton<ResourceMgr>.Instance.supportSkillLoader.GetData(skillId);
 			return CommonUtil.ConvertArmyType(skill._action) == armyType;
 		});
 
