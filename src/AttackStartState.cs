@@ -11,7 +11,6 @@ public class AttackStartState : CharacterStateMachine {
 
 		// Shows the turn skill name only when that skill applies on attack; Exit hides the bubble.
 		if (_owner.IsNowTurnSkill(SkillApplyPoint.kAttack)) {
-			Res.TurnSkill			turnSkillData			= DontDestroySingleton<ResourceMgr>.Instance.turnSkillLoader.GetData(_owner.turnSkillId);
 			string					cap			= ResourceMgr.GetCapt(DontDestroySingleton<ResourceMgr>.Instance.turnSkillLoader.GetData(_owner.turnSkillId)._nameCaptId);
 			_owner.ShowSpeechBubble(cap, string.Empty);
 		}
