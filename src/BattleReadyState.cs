@@ -61,7 +61,7 @@ public class BattleReadyState : BattleStateMachine
         _finishedFade = false;
 
         // 画面のフェードイン開始
-        DontDestroySingleton<GameMgr>.Instance.StartFade(0.3f, 0.1f, (VoidCallback)OnFinishedFadeIn, (VoidCallback)OnFinishedFadeOut);
+        DontDestroySingleton<GameMgr>.Instance.StartFade(0.3f, 0.1f, OnFinishedFadeIn, OnFinishedFadeOut);
     }
 
     /// <summary>

@@ -132,9 +132,9 @@ public class BattleResultState : BattleStateMachine
         {
             // 表示設定ONで敗北の場合は表示
             string txt = ResourceMgr.GetCapt(_defeatStageCaptId);
-            // Range with int arguments excludes the upper bound, so num is 1 to 7.
-            int num = UnityEngine.Random.Range(1, 8); // 1～7
-            txt += ResourceMgr.GetCapt(_defeatTipPrefixCaptId + num);
+            // Range with int arguments excludes the upper bound, so tipNo is 1 to 7.
+            int tipNo = UnityEngine.Random.Range(1, 8); // 1～7
+            txt += ResourceMgr.GetCapt(_defeatTipPrefixCaptId + tipNo);
             DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.MsgPopup, PopupBtType.kOk, new MsgPopupData(txt, false, false), null);
         }
 
@@ -169,7 +169,7 @@ public class BattleResultState : BattleStateMachine
         int getGameCoin = ConstHelper.kInvalidValue;
         int getCharacterGold = ConstHelper.kInvalidValue;
         DontDestroySingleton<GameMgr>.Instance.gameInfo.stageInfo.CompleteDungeon(ref getGameCoin, ref getCharacterGold);
-        RewardPopupData data = new RewardPopupData(Res.LoaderType.kDungeonLoader, DontDestroySingleton<GameMgr>.Instance.gameInfo.dungeonId, ConstHelper.kInvalidValue, (string)null, getGameCoin, getCharacterGold);
+        RewardPopupData data = new RewardPopupData(Res.LoaderType.kDungeonLoader, DontDestroySingleton<GameMgr>.Instance.gameInfo.dungeonId, ConstHelper.kInvalidValue, null, getGameCoin, getCharacterGold);
         // The dungeon is cleared and the scene moved only when the popup closes, so the rewards
         // stay visible until the player dismisses them.
         DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.DungeonRewardPopup, PopupBtType.kOk, data, (result, closeData) =>
