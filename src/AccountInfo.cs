@@ -54,8 +54,8 @@ public class AccountInfo
     {
         // The id is the first 10 characters of the device identifier followed by "Player".
         // Creating an id also resets _ordUserIds to an empty list.
-        string deviceId = SystemInfo.deviceUniqueIdentifier.Substring(0, 10) + "Player";
-        _accountData._userId = deviceId;
+        string newUserId = SystemInfo.deviceUniqueIdentifier.Substring(0, 10) + "Player";
+        _accountData._userId = newUserId;
         _accountData._isGuest = isGuest;
         _accountData._ordUserIds = new List<string>();
         SaveDataToLocal();

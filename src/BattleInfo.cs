@@ -178,7 +178,7 @@ public class BattleInfo {
         // Integer division gives full gauge levels; for example gauge 7 with step 3 gives level 2.
         int level = _commanderAtkGauge / ConstHelper.kCommanderAtkGaugeLv;
         CutinCommanderAtkPopupData data = new CutinCommanderAtkPopupData( level, _commanderAtkElementId );
-        DontDestroySingleton<PopupManager>.Instance.ShowPopup( PopupType.CutinCommanderAtkPopup, PopupBtType.kNoBtn, data, ( temp, closeData ) => {
+        DontDestroySingleton<PopupManager>.Instance.ShowPopup( PopupType.CutinCommanderAtkPopup, PopupBtType.kNoBtn, data, ( result, closeData ) => {
             int strongPercentLv = GameMgr.Instance.gameInfo.commanderInfo.GetLv( 4 );
             Res.Commander resCommander = ResourceMgr.Instance.commanderLoader.GetData( 4 );
 
