@@ -355,26 +355,25 @@ public class ResourceMgr : DontDestroySingleton<ResourceMgr>
 
 	public static GameObject InstantiateGameObj(string path, Vector3 position, Quaternion rotation, Transform parent = null)
 	{
-		GameObject gameObject = InstantiateGameObj(ResourceMgr.Load(path), position, rotation, parent);
-		return gameObject;
+		return InstantiateGameObj(ResourceMgr.Load(path), position, rotation, parent);
 	}
 
 	public static GameObject InstantiateGameObj(UnityEngine.Object obj, Vector3 position, Quaternion rotation, Transform parent = null)
 	{
 		// Uses the instance returned by Instantiate as a GameObject; if the loaded asset is not a
 		// GameObject or the path loads nothing, this is null and the next lines throw.
-		GameObject gameObject = UnityEngine.Object.Instantiate(obj, position, rotation) as GameObject;
+		GameObject instance = UnityEngine.Object.Instantiate(obj, position, rotation) as GameObject;
 		if (parent != null)
 		{
-			gameObject.transform.parent = parent;
+			instance.transform.parent = parent;
 		}
-		gameObject.transform.position = position;
+		instance.transform.position = position;
 		// Overwrites the world-space placement above with a parent-relative one, so with a parent
 		// the position argument ends up local to it; the rotation lines below do the same.
-		gameObject.transform.localPosition = position;
-		gameObject.transform.rotation = rotation;
-		gameObject.transform.localRotation = rotation;
-		return gameObject;
+		instance.transform.localPosition = position;
+		instance.transform.rotation = rotation;
+		instance.transform.localRotation = rotation;
+		return instance;
 	}
 
 	public static GameObject InstantiateGameObj(UnityEngine.Object obj)
@@ -563,12 +562,12 @@ public class SoundMgr : DontDestroySingleton<SoundMgr>
 			return;
 		}
 		// Walks backwards so RemoveAt does not shift the entries still to be checked.
-		for (int num = count - 1; num >= 0; num--)
+		for (int i = count - 1; i >= 0; i--)
 		{
-			AudioSource audioSource = _busyEffectSoundGameObjs[num];
+			AudioSource audioSource = _busyEffectSoundGameObjs[i];
 			if (!audioSource.isPlaying)
 			{
-				_busyEffectSoundGameObjs.RemoveAt(num);
+				_busyEffectSoundGameObjs.RemoveAt(i);
 				_freeEffectSoundGameObjs.Add(audioSource);
 			}
 		}
@@ -587,7 +586,7 @@ public class SoundMgr : DontDestroySingleton<SoundMgr>
 		}
 		// Bgm entries replace the single looping background source; any other type goes to the
 		// effect pool.
-		global::Res.Sound data = ResourceMgr.Instance.soundLoader.GetData(key);
+		Res.Sound data = ResourceMgr.Instance.soundLoader.GetData(key);
 		AudioClip audioClip = (AudioClip)ResourceMgr.Load(data._path);
 		if (data._type == SoundType.Bgm)
 		{
