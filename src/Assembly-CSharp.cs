@@ -741,12 +741,12 @@ public class BattleSpeechBubbleUi : MonoBehaviour
 
 	public static BattleSpeechBubbleUi AddUi(string msg, Transform ownerTf, bool isEnemy)
 	{
-		GameObject gameObject = ResourceMgr.InstantiateGameObj(ConstHelper.kBattleSpeechBubbleUiPfPath, Vector3.zero, Quaternion.identity);
-		BattleSpeechBubbleUi component = gameObject.GetComponent<BattleSpeechBubbleUi>();
+		GameObject uiObj = ResourceMgr.InstantiateGameObj(ConstHelper.kBattleSpeechBubbleUiPfPath, Vector3.zero, Quaternion.identity);
+		BattleSpeechBubbleUi ui = uiObj.GetComponent<BattleSpeechBubbleUi>();
 		// The same text is passed as both skill name and message, so a non-empty msg always picks
 		// layout 2.
-		component.SetUi(ownerTf, msg, msg, isEnemy);
-		return component;
+		ui.SetUi(ownerTf, msg, msg, isEnemy);
+		return ui;
 	}
 
 	/// <summary>
@@ -755,13 +755,13 @@ public class BattleSpeechBubbleUi : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-		GameUiCtrl component = DontDestroySingleton<GameMgr>.Instance.gameUi.GetComponent<GameUiCtrl>();
-		UIRoot uiRoot = component._uiRoot;
-		Transform transform = uiRoot.transform.Find("Camera");
+		GameUiCtrl gameUiCtrl = DontDestroySingleton<GameMgr>.Instance.gameUi.GetComponent<GameUiCtrl>();
+		UIRoot uiRoot = gameUiCtrl._uiRoot;
+		Transform cameraTf = uiRoot.transform.Find("Camera");
 		_mainCamera = Camera.main;
-		_uiCamera = transform.GetComponent<Camera>();
+		_uiCamera = cameraTf.GetComponent<Camera>();
 		_transform = base.transform;
-		_transform.parent = transform.transform;
+		_transform.parent = cameraTf;
 		// Assigning localPosition to itself keeps whatever value the transform holds after
 		// reparenting.
 		_transform.localPosition = _transform.localPosition;
@@ -781,35 +781,33 @@ public class BattleSpeechBubbleUi : MonoBehaviour
 	private void UpdatePos()
 	{
 		// A null or destroyed owner leaves the bubble where it last was.
-		if (!(_ownerTf == null))
+		if (_ownerTf != null)
 		{
-			Vector3 position = _ownerTf.position;
-			Vector3 vector = _mainCamera.WorldToViewportPoint(position);
-			vector.z = 0f;
-			Vector3 position2 = _uiCamera.ViewportToWorldPoint(vector);
-			_transform.position = position2;
+			Vector3 viewportPos = _mainCamera.WorldToViewportPoint(_ownerTf.position);
+			viewportPos.z = 0f;
+			_transform.position = _uiCamera.ViewportToWorldPoint(viewportPos);
 		}
 	}
 
 	public void SetUi(Transform ownerTransform, string skillName, string msg, bool isEnemy)
 	{
 		base.gameObject.SetActive(true);
-		bool flag = string.IsNullOrEmpty(skillName);
-		bool flag2 = string.IsNullOrEmpty(msg);
+		bool noSkillName = string.IsNullOrEmpty(skillName);
+		bool noMsg = string.IsNullOrEmpty(msg);
 		// Picks the layout index: 2 when skill name and message are both set, 1 for skill name
 		// only, 0 otherwise; the arrays below are indexed the same way.
-		int num = 0;
-		if (!flag && !flag2)
+		int layoutIdx = 0;
+		if (!noSkillName && !noMsg)
 		{
-			num = 2;
+			layoutIdx = 2;
 		}
-		else if (!flag)
+		else if (!noSkillName)
 		{
-			num = 1;
+			layoutIdx = 1;
 		}
 		for (int i = 0; i < this._mainUis.Length; i++)
 		{
-			if (i == num)
+			if (i == layoutIdx)
 			{
 				NGUITools.SetActiveSelf(this._mainUis[i], true);
 				if (_skillLbs[i] != null)
@@ -888,21 +886,21 @@ public class BattleStatusUi : MonoBehaviour
 
 	public static BattleStatusUi AddUi(int hp, int turn, Transform ownerTf, string elementSpName, bool isEnemy)
 	{
-		GameObject gameObject = ResourceMgr.InstantiateGameObj(ConstHelper.kBattleStatusUiPfPath, Vector3.zero, Quaternion.identity);
-		BattleStatusUi component = gameObject.GetComponent<BattleStatusUi>();
-		component.SetUi(ownerTf, hp, turn, elementSpName, isEnemy);
-		return component;
+		GameObject uiObj = ResourceMgr.InstantiateGameObj(ConstHelper.kBattleStatusUiPfPath, Vector3.zero, Quaternion.identity);
+		BattleStatusUi ui = uiObj.GetComponent<BattleStatusUi>();
+		ui.SetUi(ownerTf, hp, turn, elementSpName, isEnemy);
+		return ui;
 	}
 
 	private void Awake()
 	{
-		GameUiCtrl component = DontDestroySingleton<GameMgr>.Instance.gameUi.GetComponent<GameUiCtrl>();
-		UIRoot uiRoot = component._uiRoot;
-		Transform transform = uiRoot.transform.Find("Camera");
+		GameUiCtrl gameUiCtrl = DontDestroySingleton<GameMgr>.Instance.gameUi.GetComponent<GameUiCtrl>();
+		UIRoot uiRoot = gameUiCtrl._uiRoot;
+		Transform cameraTf = uiRoot.transform.Find("Camera");
 		_mainCamera = Camera.main;
-		_uiCamera = transform.GetComponent<Camera>();
+		_uiCamera = cameraTf.GetComponent<Camera>();
 		_transform = base.transform;
-		_transform.parent = transform.transform;
+		_transform.parent = cameraTf;
 		_transform.localPosition = _transform.localPosition;
 		_transform.localRotation = Quaternion.identity;
 		_transform.localScale = Vector3.one;
@@ -919,13 +917,11 @@ public class BattleStatusUi : MonoBehaviour
 
 	private void UpdatePos()
 	{
-		if (!(_ownerTf == null))
+		if (_ownerTf != null)
 		{
-			Vector3 position = _ownerTf.position;
-			Vector3 vector = _mainCamera.WorldToViewportPoint(position);
-			vector.z = 0f;
-			Vector3 position2 = _uiCamera.ViewportToWorldPoint(vector);
-			_transform.position = position2;
+			Vector3 viewportPos = _mainCamera.WorldToViewportPoint(_ownerTf.position);
+			viewportPos.z = 0f;
+			_transform.position = _uiCamera.ViewportToWorldPoint(viewportPos);
 		}
 	}
 
