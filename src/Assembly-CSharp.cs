@@ -410,8 +410,8 @@ public class ResourceMgr : DontDestroySingleton<ResourceMgr>
 	}
 
 	/// <summary>
-	/// Fixed count matching the 33 loader fields and LoadAllData cases; it must be changed together
-	/// with them.
+	/// Fixed count matching the 33 LoaderType members and LoadAllData cases; it must be changed
+	/// together with them.
 	/// </summary>
 	public int GetLoaderCount()
 	{
@@ -419,8 +419,8 @@ public class ResourceMgr : DontDestroySingleton<ResourceMgr>
 	}
 
 	/// <summary>
-	/// Despite the name, this empties the chosen table; the getter builds it first if it does not
-	/// exist yet. Unlisted types do nothing.
+	/// The getter creates the chosen loader, which reads its table, if it does not exist yet; then
+	/// Empty is called on it. Unlisted types do nothing.
 	/// </summary>
 	public void LoadAllData(LoaderType loaderType)
 	{
