@@ -126,8 +126,8 @@ public class ExploreInfo
     /// </summary>
     private static int Compare(ExploreData a, ExploreData b)
     {
-        bool flag = false;
-        bool flag2 = false;
+        bool aCleared = false;
+        bool bCleared = false;
         if (string.IsNullOrEmpty(a._receivedTime) && !string.IsNullOrEmpty(b._receivedTime))
         {
             return -1;
@@ -140,31 +140,31 @@ public class ExploreInfo
         {
             return 0;
         }
-        Res.Explore data = DontDestroySingleton<ResourceMgr>.Instance.exploreLoader.GetData(a._exploreId);
+        Res.Explore aData = DontDestroySingleton<ResourceMgr>.Instance.exploreLoader.GetData(a._exploreId);
         // Elapsed seconds since start; finished once it reaches the explore's _clearTime, e.g.
         // 3600 s elapsed against 3600 clears.
-        DateTime rhs = DateTime.Parse(a._receivedTime).ToUniversalTime();
-        DateTime lhs = DateTime.UtcNow;
-        TimeSpan value = lhs - rhs;
-        int num = (int)value.TotalSeconds;
-        if (num >= data._clearTime)
+        DateTime startTime = DateTime.Parse(a._receivedTime).ToUniversalTime();
+        DateTime nowTime = DateTime.UtcNow;
+        TimeSpan passTime = nowTime - startTime;
+        int passSec = (int)passTime.TotalSeconds;
+        if (passSec >= aData._clearTime)
         {
-            flag = true;
+            aCleared = true;
         }
-        Res.Explore data2 = DontDestroySingleton<ResourceMgr>.Instance.exploreLoader.GetData(b._exploreId);
-        rhs = DateTime.Parse(b._receivedTime).ToUniversalTime();
-        lhs = DateTime.UtcNow;
-        value = lhs - rhs;
-        num = (int)value.TotalSeconds;
-        if (num >= data2._clearTime)
+        Res.Explore bData = DontDestroySingleton<ResourceMgr>.Instance.exploreLoader.GetData(b._exploreId);
+        startTime = DateTime.Parse(b._receivedTime).ToUniversalTime();
+        nowTime = DateTime.UtcNow;
+        passTime = nowTime - startTime;
+        passSec = (int)passTime.TotalSeconds;
+        if (passSec >= bData._clearTime)
         {
-            flag2 = true;
+            bCleared = true;
         }
-        if (flag && !flag2)
+        if (aCleared && !bCleared)
         {
             return -1;
         }
-        if (!flag && flag2)
+        if (!aCleared && bCleared)
         {
             return 1;
         }
@@ -212,8 +212,8 @@ public class ExploreInfo
     {
         int index = UnityEngine.Random.Range(0, DontDestroySingleton<ResourceMgr>.Instance.exploreLoader._ids.Count);
         string exploreId = DontDestroySingleton<ResourceMgr>.Instance.exploreLoader._ids[index];
-        Res.Explore data2 = DontDestroySingleton<ResourceMgr>.Instance.exploreLoader.GetData(exploreId);
-        data.SetData(data2._resIdx, ConstHelper.kInvalidValue, string.Empty);
+        Res.Explore resData = DontDestroySingleton<ResourceMgr>.Instance.exploreLoader.GetData(exploreId);
+        data.SetData(resData._resIdx, ConstHelper.kInvalidValue, string.Empty);
     }
 
     public bool CanExpandSlot()
