@@ -38,17 +38,17 @@ public class ExploresData
     /// </summary>
     public void AddData(ExploreData data)
     {
-        int num = _exploreList.FindIndex(delegate(ExploreData inData)
+        int index = _exploreList.FindIndex(delegate(ExploreData inData)
         {
             return inData._exploreId == data._exploreId;
         });
-        if (num < 0)
+        if (index < 0)
         {
             _exploreList.Add(data);
         }
         else
         {
-            _exploreList[num] = data;
+            _exploreList[index] = data;
         }
     }
 }
