@@ -153,7 +153,7 @@ public class DungeonEnemyInfo
         {
             int firstIdx = Random.Range(0, chars.Count);
             int charId = chars[firstIdx];
-            FindEmptySlot(teamIdx, 0, 3, charId);
+            FindEmptySlot(teamIdx, 0, ConstHelper.kFrontLineCount, charId);
             chars.RemoveAt(firstIdx);
         }
 
@@ -164,7 +164,7 @@ public class DungeonEnemyInfo
         {
             int firstIdx = Random.Range(0, chars.Count);
             int charId = chars[firstIdx];
-            FindEmptySlot(teamIdx, 3, 6, charId);
+            FindEmptySlot(teamIdx, ConstHelper.kFrontLineCount, ConstHelper.kTeamSlotCount, charId);
             chars.RemoveAt(firstIdx);
         }
     }
