@@ -207,10 +207,10 @@ public class CommanderInfo
         _accumGoldPercentTbl.Clear();
         _accumStatTbl.Clear();
 
-        List<CommanderLvData> dataListTest = _commanderData._commanderLvList;
-        for (int i = 0; i < dataListTest.Count; ++i)
+        List<CommanderLvData> commanderLvList = _commanderData._commanderLvList;
+        for (int i = 0; i < commanderLvList.Count; ++i)
         {
-            CommanderLvData data = dataListTest[i];
+            CommanderLvData data = commanderLvList[i];
             Res.Commander commanderData = DontDestroySingleton<ResourceMgr>.Instance.commanderLoader.GetData(data._commanderId);
 
             if (commanderData._functionType == CommanderFunctionType.IncreaseStatus)
