@@ -100,21 +100,21 @@ public class DropItem : MonoBehaviour
         if (diff <= _distance)
         {
             long resultGold = 0;
-            UsePointType itemType = UsePointType.Etc;
+            UsePointType usePointType = UsePointType.Etc;
 
             if (_type == DropItemType.Death)
             {
                 resultGold = DontDestroySingleton<GameMgr>.Instance.gameInfo.GetGoldByEnemyKill();
-                itemType = UsePointType.EnemyKill;
+                usePointType = UsePointType.EnemyKill;
             }
             else
             {
                 resultGold = DontDestroySingleton<GameMgr>.Instance.gameInfo.GetGoldByTouch();
-                itemType = UsePointType.EnemyTouch;
+                usePointType = UsePointType.EnemyTouch;
             }
 
             // 보유 골드 증가
-            resultGold = DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.AddItem(ItemIndex.Gold, resultGold, itemType);
+            resultGold = DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.AddItem(ItemIndex.Gold, resultGold, usePointType);
 
             // 골드 사운드
             DontDestroySingleton<SoundMgr>.Instance.PlaySound("effect_gold");
