@@ -13,7 +13,7 @@ public static class DebugHelper
         // 360 / angleTerm
         for (int i = 0; i <= 360; i += angleTerm)
         {
-            Vector3 nomilzeZeroRotateVec = Quaternion.AngleAxis((float)i, Vector3.up) * Vector3.forward;
+            Vector3 nomilzeZeroRotateVec = Quaternion.AngleAxis(i, Vector3.up) * Vector3.forward;
             Vector3 circlePos = centerPos + nomilzeZeroRotateVec * radius;
             posList.Add(circlePos);
         }

@@ -21,7 +21,7 @@ public static class ExtensionMethos
             {
                 object value = dict[key];
                 if (value is int || value is long)
-                    return (float)System.Convert.ToInt64(value);
+                    return System.Convert.ToInt64(value);
                 return (float)(double)value;
             }
             catch (System.InvalidCastException)
