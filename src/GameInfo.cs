@@ -242,27 +242,27 @@ public class GameInfo
     /// </summary>
     public void SyncClouadData(string cloudData)
     {
-        string[] array = cloudData.Split(new char[]
+        string[] parts = cloudData.Split(new char[]
         {
             ';'
         });
-        _accountInfo.SyncClouadData(array[0]);
-        _stageInfo.SyncClouadData(array[1]);
-        _invenInfo.SyncClouadData(array[2]);
-        _teamInfo.SyncClouadData(array[3]);
-        _questInfo.SyncClouadData(array[4]);
-        _commanderInfo.SyncClouadData(array[5]);
-        _relicInfo.SyncClouadData(array[6]);
-        _etcInfo.SyncClouadData(array[7]);
-        _exploreInfo.SyncClouadData(array[8]);
-        int num = array.Length;
-        if (11 == num || 10 == num)
+        _accountInfo.SyncClouadData(parts[0]);
+        _stageInfo.SyncClouadData(parts[1]);
+        _invenInfo.SyncClouadData(parts[2]);
+        _teamInfo.SyncClouadData(parts[3]);
+        _questInfo.SyncClouadData(parts[4]);
+        _commanderInfo.SyncClouadData(parts[5]);
+        _relicInfo.SyncClouadData(parts[6]);
+        _etcInfo.SyncClouadData(parts[7]);
+        _exploreInfo.SyncClouadData(parts[8]);
+        int partCount = parts.Length;
+        if (11 == partCount || 10 == partCount)
         {
-            _emblemInfo.SyncClouadData(array[9]);
+            _emblemInfo.SyncClouadData(parts[9]);
         }
-        if (11 == num)
+        if (11 == partCount)
         {
-            _dungeonEnemyInfo.SyncClouadData(array[10]);
+            _dungeonEnemyInfo.SyncClouadData(parts[10]);
         }
         SaveData();
     }
@@ -300,20 +300,20 @@ public class GameInfo
     /// </summary>
     public long GetCommanderOrigGold(CommanderFunctionType type)
     {
-        long num = 0L;
+        long origGold = 0L;
         switch (type)
         {
             case CommanderFunctionType.GoldEnemyKill:
-                num = (long)(stageInfo.stageData._currStageIndex * 5);
+                origGold = (long)(stageInfo.stageData._currStageIndex * 5);
                 break;
             case CommanderFunctionType.GoldSteal:
-                num = (long)stageInfo.stageData._currStageIndex;
+                origGold = (long)stageInfo.stageData._currStageIndex;
                 break;
             case CommanderFunctionType.GoldBackground:
-                num = (long)stageInfo.stageData._currStageIndex;
+                origGold = (long)stageInfo.stageData._currStageIndex;
                 break;
         }
-        return num;
+        return origGold;
     }
 
     /// <summary>
@@ -325,9 +325,9 @@ public class GameInfo
         Res.Commander data = DontDestroySingleton<ResourceMgr>.Instance.commanderLoader.GetData(2);
         long commanderOrigGold = GetCommanderOrigGold(data._functionType);
         commanderOrigGold += data._value * (long)lv;
-        int num = relicInfo.GetAccumValue(RelicType.EnemyKillGold);
-        num += stageInfo.GetTransmigrationGoldPercent();
-        long valuePercent = MathFunc.GetValuePercent(commanderOrigGold, num);
+        int goldPercent = relicInfo.GetAccumValue(RelicType.EnemyKillGold);
+        goldPercent += stageInfo.GetTransmigrationGoldPercent();
+        long valuePercent = MathFunc.GetValuePercent(commanderOrigGold, goldPercent);
         return commanderOrigGold + valuePercent;
     }
 
@@ -335,22 +335,22 @@ public class GameInfo
     {
         int lv = commanderInfo.GetLv(1);
         Res.Commander data = DontDestroySingleton<ResourceMgr>.Instance.commanderLoader.GetData(1);
-        long num = GetCommanderOrigGold(data._functionType) + data._value * (long)lv;
-        int num2 = relicInfo.GetAccumValue(RelicType.TouchGold);
-        num2 += stageInfo.GetTransmigrationGoldPercent();
-        long valuePercent = MathFunc.GetValuePercent(num, num2);
-        return num + valuePercent;
+        long commanderOrigGold = GetCommanderOrigGold(data._functionType) + data._value * (long)lv;
+        int goldPercent = relicInfo.GetAccumValue(RelicType.TouchGold);
+        goldPercent += stageInfo.GetTransmigrationGoldPercent();
+        long valuePercent = MathFunc.GetValuePercent(commanderOrigGold, goldPercent);
+        return commanderOrigGold + valuePercent;
     }
 
     public long GetGoldByBackground()
     {
         int lv = commanderInfo.GetLv(3);
         Res.Commander data = DontDestroySingleton<ResourceMgr>.Instance.commanderLoader.GetData(3);
-        long num = GetCommanderOrigGold(data._functionType) + data._value * (long)lv;
-        int num2 = commanderInfo.GetGoldPercentValue(CommanderFunctionType.GoldBackground);
-        num2 += stageInfo.GetTransmigrationGoldPercent();
-        long valuePercent = MathFunc.GetValuePercent(num, num2);
-        return num + valuePercent;
+        long commanderOrigGold = GetCommanderOrigGold(data._functionType) + data._value * (long)lv;
+        int goldPercent = commanderInfo.GetGoldPercentValue(CommanderFunctionType.GoldBackground);
+        goldPercent += stageInfo.GetTransmigrationGoldPercent();
+        long valuePercent = MathFunc.GetValuePercent(commanderOrigGold, goldPercent);
+        return commanderOrigGold + valuePercent;
     }
 
     /// <summary>
@@ -359,12 +359,12 @@ public class GameInfo
     /// </summary>
     public void Transmigration()
     {
-        int num = stageInfo.stageData._maxClearStageIndex - stageInfo.stageData._transmigrationMaxStage;
-        if (num < 0)
+        int rewardPoint = stageInfo.stageData._maxClearStageIndex - stageInfo.stageData._transmigrationMaxStage;
+        if (rewardPoint < 0)
         {
-            num = 0;
+            rewardPoint = 0;
         }
-        invenInfo.AddItem(ItemIndex.CriticalPoint, num, UsePointType.Transmigration);
+        invenInfo.AddItem(ItemIndex.CriticalPoint, rewardPoint, UsePointType.Transmigration);
         teamInfo.Transmigration();
         _prevBattleType = BattleType.Stage;
         stageInfo.ResetStage();
@@ -379,39 +379,39 @@ public class GameInfo
     {
         CharacterData characterData = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(charId);
         Res.Costume data = DontDestroySingleton<ResourceMgr>.Instance.costumeLoader.GetData(costumeId);
-        bool flag = false;
-        int num = 0;
+        bool converted = false;
+        int convertCount = 0;
         CostumeData costume = characterData.GetCostume(costumeId);
         if (characterData.HasCostume(costumeId) && costume._lv >= data._maxLv)
         {
-            flag = true;
-            num = count;
+            converted = true;
+            convertCount = count;
             invenInfo.AddItem(ItemIndex.CostumePiece, count, UsePointType.Shop);
         }
         else
         {
-            int num2 = data.PieceCount;
+            int needCount = data.PieceCount;
             if (costume != null)
             {
-                num2 = costume.RemainCount(num2);
+                needCount = costume.RemainCount(needCount);
             }
             int costumePieceCount = characterData.GetCostumePieceCount(costumeId);
-            if (costumePieceCount + count > num2)
+            if (costumePieceCount + count > needCount)
             {
-                flag = true;
-                int num3 = num2 - costumePieceCount;
-                num = count - num3;
-                teamInfo.AddCostumePiece(charId, costumeId, num3);
-                invenInfo.AddItem(ItemIndex.CostumePiece, num, UsePointType.Shop);
+                converted = true;
+                int addCount = needCount - costumePieceCount;
+                convertCount = count - addCount;
+                teamInfo.AddCostumePiece(charId, costumeId, addCount);
+                invenInfo.AddItem(ItemIndex.CostumePiece, convertCount, UsePointType.Shop);
             }
             else
             {
                 teamInfo.AddCostumePiece(charId, costumeId, count);
             }
         }
-        if (flag)
+        if (converted)
         {
-            string capt = string.Format(ResourceMgr.GetCapt("costume_convert_allround_piece"), ResourceMgr.GetCapt(data._nameCaptId), num);
+            string capt = string.Format(ResourceMgr.GetCapt("costume_convert_allround_piece"), ResourceMgr.GetCapt(data._nameCaptId), convertCount);
             MsgPopupData param = new MsgPopupData(capt, false, false);
             DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.MsgPopup, PopupBtType.kOk, param, null);
         }
