@@ -304,13 +304,13 @@ public class GameInfo
         switch (type)
         {
             case CommanderFunctionType.GoldEnemyKill:
-                origGold = (long)(stageInfo.stageData._currStageIndex * 5);
+                origGold = stageInfo.stageData._currStageIndex * 5;
                 break;
             case CommanderFunctionType.GoldSteal:
-                origGold = (long)stageInfo.stageData._currStageIndex;
+                origGold = stageInfo.stageData._currStageIndex;
                 break;
             case CommanderFunctionType.GoldBackground:
-                origGold = (long)stageInfo.stageData._currStageIndex;
+                origGold = stageInfo.stageData._currStageIndex;
                 break;
         }
         return origGold;
