@@ -30,14 +30,14 @@ public class InvenData
     /// </summary>
     public void AddItem(ItemData itemData)
     {
-        int num = _itemList.FindIndex((ItemData inItemData) => inItemData._itemIndex == itemData._itemIndex);
-        if (num < 0)
+        int idx = _itemList.FindIndex((ItemData inItemData) => inItemData._itemIndex == itemData._itemIndex);
+        if (idx < 0)
         {
             _itemList.Add(itemData);
         }
         else
         {
-            _itemList[num] = itemData;
+            _itemList[idx] = itemData;
         }
     }
 

@@ -65,10 +65,10 @@ public class InvenInfo
             _invenData._intToLong = true;
             long itemNum = GetItemNum(ItemIndex.GoldBillion);
             long itemCount = itemNum * ConstHelper.kBillion;
-            int num = _invenData._itemList.FindIndex((ItemData temp) => temp._itemIndex == ItemIndex.GoldBillion);
-            if (num >= 0)
+            int idx = _invenData._itemList.FindIndex((ItemData inItemData) => inItemData._itemIndex == ItemIndex.GoldBillion);
+            if (idx >= 0)
             {
-                _invenData._itemList[num]._num = 0L;
+                _invenData._itemList[idx]._num = 0L;
             }
             AddItem(ItemIndex.Gold, itemCount, UsePointType.Debug);
         }
@@ -92,17 +92,17 @@ public class InvenInfo
         ItemData itemData = _invenData.GetItemData(itemIndex);
         if (itemIndex == ItemIndex.Gem)
         {
-            long num = 0L;
+            long totalNum = 0L;
             if (itemData != null)
             {
-                num = itemData._num;
+                totalNum = itemData._num;
             }
-            ItemData itemData2 = _invenData.GetItemData(ItemIndex.GemPaid);
-            if (itemData2 != null)
+            ItemData paidData = _invenData.GetItemData(ItemIndex.GemPaid);
+            if (paidData != null)
             {
-                num += itemData2._num;
+                totalNum += paidData._num;
             }
-            return num;
+            return totalNum;
         }
         if (itemData == null)
         {
@@ -126,44 +126,44 @@ public class InvenInfo
     /// </summary>
     public long AddItem(ItemIndex itemIndex, long num, UsePointType usePoint)
     {
-        long num2 = MathFunc.AdjustLimitValue(num);
+        long adjNum = MathFunc.AdjustLimitValue(num);
         if (num > ConstHelper.kLimitQuadrillion || num < 0L)
         {
             UnityServiceCtrl.CustomItemLimitOverEvent(itemIndex, num, usePoint);
         }
-        ulong num3 = 0uL;
+        ulong newNum = 0uL;
         ItemData itemData = _invenData.GetItemData(itemIndex);
         if (itemData == null)
         {
             itemData = new ItemData();
             itemData._itemIndex = itemIndex;
-            itemData._num = num2;
-            num3 = (ulong)num2;
+            itemData._num = adjNum;
+            newNum = (ulong)adjNum;
         }
         else
         {
-            num3 = (ulong)(itemData._num + num2);
-            itemData._num += num2;
+            newNum = (ulong)(itemData._num + adjNum);
+            itemData._num += adjNum;
         }
         // Moves whole quadrillions of Gold into GoldBillion, e.g. 2.5 quadrillion leaves 0.5 and
         // adds 2.
-        if (itemIndex == ItemIndex.Gold && num3 >= (ulong)ConstHelper.kQuadrillion)
+        if (itemIndex == ItemIndex.Gold && newNum >= (ulong)ConstHelper.kQuadrillion)
         {
-            int num4 = (int)(num3 / (ulong)ConstHelper.kQuadrillion);
-            for (int i = 0; i < num4; i++)
+            int quadrillionCount = (int)(newNum / (ulong)ConstHelper.kQuadrillion);
+            for (int i = 0; i < quadrillionCount; i++)
             {
                 itemData._num -= ConstHelper.kQuadrillion;
             }
-            AddItem(ItemIndex.GoldBillion, (long)num4, usePoint);
+            AddItem(ItemIndex.GoldBillion, (long)quadrillionCount, usePoint);
         }
         else if (itemIndex != ItemIndex.Gold)
         {
-            if (num3 >= (ulong)ConstHelper.kQuadrillion)
+            if (newNum >= (ulong)ConstHelper.kQuadrillion)
             {
                 itemData._num = ConstHelper.kQuadrillion - 1L;
                 DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOk, "item_count_max_over", null);
             }
-            else if (num3 >= 900000000000000uL)
+            else if (newNum >= 900000000000000uL)
             {
                 DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOk, "item_count_max_over_soon", null);
             }
@@ -176,14 +176,14 @@ public class InvenInfo
         }
         if (usePoint == UsePointType.Debug)
         {
-            return num2;
+            return adjNum;
         }
         // Gem changes save at once; Debug grants, used at first load, skip saving.
         if (itemIndex == ItemIndex.Gem)
         {
             _owner.SaveData();
         }
-        return num2;
+        return adjNum;
     }
 
     /// <summary>
@@ -192,14 +192,14 @@ public class InvenInfo
     /// </summary>
     public void UseItem(ItemIndex itemIndex, long num)
     {
-        long num2 = MathFunc.AdjustLimitValue(num);
+        long adjNum = MathFunc.AdjustLimitValue(num);
 
         ItemData itemData = _invenData.GetItemData(itemIndex);
         if (itemData == null)
         {
-            if (itemIndex == ItemIndex.Gem && GetItemNum(ItemIndex.GemPaid) >= num2)
+            if (itemIndex == ItemIndex.Gem && GetItemNum(ItemIndex.GemPaid) >= adjNum)
             {
-                UseGemPaid(num2);
+                UseGemPaid(adjNum);
             }
             else
             {
@@ -207,14 +207,14 @@ public class InvenInfo
             }
             return;
         }
-        itemData._num -= num2;
-        long num3 = itemData._num;
-        if (num3 <= 0L)
+        itemData._num -= adjNum;
+        long remainNum = itemData._num;
+        if (remainNum <= 0L)
         {
-            if (itemIndex == ItemIndex.Gold && num3 < 0L && GetItemNum(ItemIndex.GoldBillion) > 0L)
+            if (itemIndex == ItemIndex.Gold && remainNum < 0L && GetItemNum(ItemIndex.GoldBillion) > 0L)
             {
                 // Borrows two GoldBillion when the deficit is past one quadrillion, otherwise one.
-                if (num3 < -ConstHelper.kQuadrillion)
+                if (remainNum < -ConstHelper.kQuadrillion)
                 {
                     long num4 = ConstHelper.kLimitQuadrillion + itemData._num;
                     itemData._num = num4;
@@ -233,9 +233,9 @@ public class InvenInfo
             {
                 _invenData.DeleteItem(itemData);
             }
-            if (itemIndex == ItemIndex.Gem && num3 < 0L)
+            if (itemIndex == ItemIndex.Gem && remainNum < 0L)
             {
-                UseGemPaid(Math.Abs(num3));
+                UseGemPaid(Math.Abs(remainNum));
             }
         }
         else
@@ -244,7 +244,7 @@ public class InvenInfo
         }
         if (itemIndex == ItemIndex.CostumePiece)
         {
-            _invenData._consumedCostumePiece += num2;
+            _invenData._consumedCostumePiece += adjNum;
         }
         if (!_testMode)
         {
@@ -271,9 +271,9 @@ public class InvenInfo
         {
             if (itemIndex == ItemIndex.Gold && GetItemNum(ItemIndex.GoldBillion) > 0L)
             {
-                long num2 = num - itemNum;
-                long itemNum2 = GetItemNum(ItemIndex.GoldBillion);
-                if (num2 > ConstHelper.kQuadrillion && itemNum2 == 1L)
+                long shortNum = num - itemNum;
+                long goldBillionNum = GetItemNum(ItemIndex.GoldBillion);
+                if (shortNum > ConstHelper.kQuadrillion && goldBillionNum == 1L)
                 {
                     return false;
                 }
