@@ -216,15 +216,13 @@ public class InvenInfo
                 // Borrows two GoldBillion when the deficit is past one quadrillion, otherwise one.
                 if (remainNum < -ConstHelper.kQuadrillion)
                 {
-                    long num4 = ConstHelper.kLimitQuadrillion + itemData._num;
-                    itemData._num = num4;
+                    itemData._num = ConstHelper.kLimitQuadrillion + itemData._num;
                     _invenData.AddItem(itemData);
                     UseItem(ItemIndex.GoldBillion, 2L);
                 }
                 else
                 {
-                    long num5 = ConstHelper.kQuadrillion + itemData._num;
-                    itemData._num = num5;
+                    itemData._num = ConstHelper.kQuadrillion + itemData._num;
                     _invenData.AddItem(itemData);
                     UseItem(ItemIndex.GoldBillion, 1L);
                 }
