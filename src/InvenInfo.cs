@@ -154,7 +154,7 @@ public class InvenInfo
             {
                 itemData._num -= ConstHelper.kQuadrillion;
             }
-            AddItem(ItemIndex.GoldBillion, (long)quadrillionCount, usePoint);
+            AddItem(ItemIndex.GoldBillion, quadrillionCount, usePoint);
         }
         else if (itemIndex != ItemIndex.Gold)
         {
