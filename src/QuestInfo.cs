@@ -169,10 +169,10 @@ public class QuestInfo
     {
         int oldCount = _questRewardCountList.Count;
 
-        List<int> clearTypes = DontDestroySingleton<ResourceMgr>.Instance.questLoader._typeQuestTbl[type];
-        for (int i = 0; i < clearTypes.Count; i++)
+        List<int> typeQuestIds = DontDestroySingleton<ResourceMgr>.Instance.questLoader._typeQuestTbl[type];
+        for (int i = 0; i < typeQuestIds.Count; i++)
         {
-            int resId = clearTypes[i];
+            int resId = typeQuestIds[i];
             QuestData questData = _questsData.GetData(resId);
             // A quest seen for the first time starts at 1 whatever its type, even for
             // absolute-count types.
