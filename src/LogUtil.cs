@@ -22,9 +22,9 @@ public class LogUtil
             buffString += applyBuffSkill[buffIdx];
         }
         string actionString = string.Empty;
-        for (int buffIdx = 0; buffIdx < applyActionSkill.Count; ++buffIdx)
+        for (int actionIdx = 0; actionIdx < applyActionSkill.Count; ++actionIdx)
         {
-            actionString += applyActionSkill[buffIdx];
+            actionString += applyActionSkill[actionIdx];
         }
         Res.Character resChar = DontDestroySingleton<ResourceMgr>.Instance.characterLoader.GetData(charId);
         if (isAdd == true)
