@@ -62,10 +62,10 @@ public class Status
             if (index == StatusIndex.Attack && lv >= ConstHelper.kAtkMutipleStage)
             {
                 // Stage enemies gain extra attack percent every kAtkMutipleStage levels. For
-                // example, if the multiple were 10 and lv is 25 with a ratio of 2.0: num is 2, and
+                // example, if the multiple were 10 and lv is 25 with a ratio of 2.0: atkMultiple is 2, and
                 // RoundToInt(24 * 2.0) * 2 adds 96.
-                int num = lv / ConstHelper.kAtkMutipleStage;
-                applyPerValue += Mathf.RoundToInt((lv - 1) * _resData._attackRatio) * num;
+                int atkMultiple = lv / ConstHelper.kAtkMutipleStage;
+                applyPerValue += Mathf.RoundToInt((lv - 1) * _resData._attackRatio) * atkMultiple;
             }
         }
         
