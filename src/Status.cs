@@ -38,16 +38,16 @@ public class Status
         List<AbilityData> curAbilitys = _owner.abilitys;
         
         // 능력치
-        float applyPerValue = (float)_owner.abilityMgr.GetStatusValue(index);
+        float applyPerValue = _owner.abilityMgr.GetStatusValue(index);
         // Allies always receive relic, commander and emblem bonuses; enemies receive them only
         // when the dungeon enemy info says relics apply.
         if (_owner.isEnemy == false || (_owner.isEnemy == true && DontDestroySingleton<GameMgr>.Instance.gameInfo.dungeonEnemyInfo.IsApplyRelic()))
         {
             // 유물 효과
-            applyPerValue += (float)DontDestroySingleton<GameMgr>.Instance.gameInfo.relicInfo.GetAccumValue(RelicType.AllStat);
+            applyPerValue += DontDestroySingleton<GameMgr>.Instance.gameInfo.relicInfo.GetAccumValue(RelicType.AllStat);
 
             // 군단장 스텟 효과
-            applyPerValue += (float)DontDestroySingleton<GameMgr>.Instance.gameInfo.commanderInfo.GetStatusValue(index, elementType);
+            applyPerValue += DontDestroySingleton<GameMgr>.Instance.gameInfo.commanderInfo.GetStatusValue(index, elementType);
 
             // 직각 스탯 효과
             if (_emblemId != ConstHelper.kInvalidValue)
