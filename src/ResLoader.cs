@@ -42,7 +42,7 @@ public class ResLoader
 	/// </summary>
 	protected Vector3 ConvertToVector3( int[] src )
 	{
-		return new Vector3( (float)src[0], (float)src[1], (float)src[2] );
+		return new Vector3( src[0], src[1], src[2] );
 	}
 
     public virtual void Empty()
