@@ -333,7 +333,7 @@ public class StageInfo
     public void ExtractCostumeInfo(List<int> costumeIds, int costumePieceCount,
         ref int rewardCostumeId, ref int adjCostumePieceCount)
     {
-        List<int> possCharIds = new List<int>();
+        List<int> possCostumeIds = new List<int>();
         Res.Costume resCostume = null;
         for (int i = 0; i < costumeIds.Count; i++)
         {
@@ -348,18 +348,18 @@ public class StageInfo
                 costumeData._pieceCnt >= costumeData.RemainCount(resCostume.PieceCount))
                 continue;
 
-            possCharIds.Add(currCostumeId);
+            possCostumeIds.Add(currCostumeId);
         }
 
         int rnd = ConstHelper.kInvalidValue;
-        if (possCharIds.Count > 0)
-            rnd = UnityEngine.Random.Range(0, possCharIds.Count);
+        if (possCostumeIds.Count > 0)
+            rnd = UnityEngine.Random.Range(0, possCostumeIds.Count);
 
         // No eligible costume leaves both ref outputs unchanged.
         if (rnd < 0)
             return;
 
-        int finCostumeId = possCharIds[rnd];
+        int finCostumeId = possCostumeIds[rnd];
 
         int adjPieceCount = costumePieceCount;
         resCostume = DontDestroySingleton<ResourceMgr>.Instance.costumeLoader.GetData(finCostumeId);
