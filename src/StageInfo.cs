@@ -363,14 +363,14 @@ public class StageInfo
 
         int adjPieceCount = costumePieceCount;
         resCostume = DontDestroySingleton<ResourceMgr>.Instance.costumeLoader.GetData(finCostumeId);
-        CharacterData charData2 = _owner.teamInfo.GetCharacterData(resCostume._charId);
-        CostumeData costumeData2 = charData2.GetCostume(finCostumeId);
+        CharacterData finCharData = _owner.teamInfo.GetCharacterData(resCostume._charId);
+        CostumeData finCostumeData = finCharData.GetCostume(finCostumeId);
 
         int remainCount = resCostume.PieceCount;
-        if (costumeData2 != null)
-            remainCount = costumeData2.RemainCount(remainCount);
+        if (finCostumeData != null)
+            remainCount = finCostumeData.RemainCount(remainCount);
 
-        int currCostumePieceCount = charData2.GetCostumePieceCount(finCostumeId);
+        int currCostumePieceCount = finCharData.GetCostumePieceCount(finCostumeId);
         // Example: 10 left, 8 owned, 5 offered gives 2.
         if (remainCount < (currCostumePieceCount + adjPieceCount))
             adjPieceCount = remainCount - currCostumePieceCount;
