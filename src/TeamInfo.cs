@@ -414,13 +414,13 @@ public class TeamInfo {
 
         // Ownership is read before BuyCostume changes it; an already-owned costume is taken as a
         // level-up here.
-        bool isMaxLv = charData.HasCostume( costumeId );
+        bool isOwned = charData.HasCostume( costumeId );
 
         charData.BuyCostume( costumeId, consumedAllroundPieceCount );
 
         string msg = string.Empty;
 
-        if ( !isMaxLv ) {
+        if ( !isOwned ) {
             // Item costs other than costume pieces are charged here; pieces were already taken by
             // CharacterData.BuyCostume.
             for ( int i = 0; i < resCostume._buyItemTypes.Count; ++i ) {
