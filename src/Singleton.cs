@@ -20,8 +20,8 @@ public abstract class SingletonMono <T> : MonoBehaviour where T : SingletonMono 
                 {
                     // No instance exists in the scene, so a new GameObject named after the type is
                     // created with T already attached.
-                    GameObject obj = new GameObject (typeof (T).ToString(), typeof (T));
-                    mInstance = obj.GetComponent<T>();
+                    GameObject instanceObject = new GameObject (typeof (T).ToString(), typeof (T));
+                    mInstance = instanceObject.GetComponent<T>();
                     if (mInstance == null)
                     {
                         Debug.LogError ("Problem during the creation of " + typeof(T).ToString());
