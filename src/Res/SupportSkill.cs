@@ -106,21 +106,21 @@ namespace Res
         /// </summary>
         private FormationDirectionType ConvertFormationDirectionType(string typeStr)
         {
-			FormationDirectionType _type = FormationDirectionType.None;
+			FormationDirectionType type = FormationDirectionType.None;
 			switch (typeStr) {
-                case "north"        : _type = FormationDirectionType.North; break;
-                case "northeast"    : _type = FormationDirectionType.NorthEast; break;
-                case "northwest"    : _type = FormationDirectionType.NorthWest; break;
-                case "south"        : _type = FormationDirectionType.South; break;
-                case "southeast"    : _type = FormationDirectionType.SouthEast; break;
-                case "southwest"    : _type = FormationDirectionType.SouthWest; break;
-                case "west"         : _type = FormationDirectionType.West; break;
-                case "east"         : _type = FormationDirectionType.East; break;
+                case "north"        : type = FormationDirectionType.North; break;
+                case "northeast"    : type = FormationDirectionType.NorthEast; break;
+                case "northwest"    : type = FormationDirectionType.NorthWest; break;
+                case "south"        : type = FormationDirectionType.South; break;
+                case "southeast"    : type = FormationDirectionType.SouthEast; break;
+                case "southwest"    : type = FormationDirectionType.SouthWest; break;
+                case "west"         : type = FormationDirectionType.West; break;
+                case "east"         : type = FormationDirectionType.East; break;
 
                 default : break;
 			}
 
-			return _type;
+			return type;
 		}
 
         /// <summary>
