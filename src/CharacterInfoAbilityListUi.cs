@@ -73,8 +73,8 @@ public class CharacterInfoAbilityListUi : MonoBehaviour
         {
             // The tree index picks which ability of the grade tree is currently owned; the
             // displayed ability may differ from _abilityId, which only names the tree.
-            int currabilityId = data._tree[abilityData._treeIdx];
-            resAbility = ResourceMgr.GetAbility(currabilityId);
+            int currAbilityId = data._tree[abilityData._treeIdx];
+            resAbility = ResourceMgr.GetAbility(currAbilityId);
             currLv = abilityData._level;
 
             // 최고레벨
@@ -236,9 +236,9 @@ public class CharacterInfoAbilityListUi : MonoBehaviour
             {
                 // Created lazily and kept for the life of this row, so only the first support
                 // skill pays the instantiate cost.
-                GameObject obj = ResourceMgr.InstantiateGameObj(ConstHelper.kFormationBuffUiPfPath, Vector3.zero, Quaternion.identity, _formationBuffUiTf);
-                obj.transform.localScale = Vector3.one;
-                _formationBuffUi = obj.GetComponent<FormationBuffUi>();
+                GameObject buffUiObj = ResourceMgr.InstantiateGameObj(ConstHelper.kFormationBuffUiPfPath, Vector3.zero, Quaternion.identity, _formationBuffUiTf);
+                buffUiObj.transform.localScale = Vector3.one;
+                _formationBuffUi = buffUiObj.GetComponent<FormationBuffUi>();
             }
 
             _formationBuffUi.UpdateUi(supportSkill);
@@ -252,12 +252,12 @@ public class CharacterInfoAbilityListUi : MonoBehaviour
     {
         if (resAbility.loaderType == Res.LoaderType.kSupportSkillLoader)
         {
-            string text = string.Empty;
+            string desc = string.Empty;
             Res.SupportSkill supportSkill = resAbility as Res.SupportSkill;
 
             if (!string.IsNullOrEmpty(resAbility._descCaptId))
             {
-                text = ResourceMgr.GetCapt(resAbility._descCaptId);
+                desc = ResourceMgr.GetCapt(resAbility._descCaptId);
             }
 
             // Assumes _statValues is at least as long as _statTypes.
@@ -265,7 +265,7 @@ public class CharacterInfoAbilityListUi : MonoBehaviour
             {
                 if (i != 0)
                 {
-                    text += ", ";
+                    desc += ", ";
                 }
 
                 int statValue = supportSkill._statValues[i];
@@ -274,11 +274,11 @@ public class CharacterInfoAbilityListUi : MonoBehaviour
                 // explicit "+".
                 if (statValue >= 0)
                 {
-                    text += string.Format("{0}+{1}", CommonUtil.GetStatusAbbreviation(supportSkill._statTypes[i]), statValue);
+                    desc += string.Format("{0}+{1}", CommonUtil.GetStatusAbbreviation(supportSkill._statTypes[i]), statValue);
                 }
                 else
                 {
-                    text += string.Format("{0}{1}", CommonUtil.GetStatusAbbreviation(supportSkill._statTypes[i]), statValue);
+                    desc += string.Format("{0}{1}", CommonUtil.GetStatusAbbreviation(supportSkill._statTypes[i]), statValue);
                 }
             }
 
@@ -286,22 +286,22 @@ public class CharacterInfoAbilityListUi : MonoBehaviour
             {
                 // The description text is a format string; each applicable value fills placeholder
                 // {0} in turn, so the action value is substituted before the hp condition.
-                text = string.Format(text, supportSkill._actionValue);
+                desc = string.Format(desc, supportSkill._actionValue);
             }
 
             if (supportSkill._hpCondition != ConstHelper.kInvalidValue)
             {
-                text = string.Format(text, supportSkill._hpCondition);
+                desc = string.Format(desc, supportSkill._hpCondition);
             }
 
             // 턴
             if (supportSkill._turn > 0)
             {
-                text += string.Format("({0}{1})", supportSkill._turn, ResourceMgr.GetCapt("turn"));
+                desc += string.Format("({0}{1})", supportSkill._turn, ResourceMgr.GetCapt("turn"));
             }
 
             NGUITools.SetActiveSelf(_descLb.gameObject, true);
-            _descLb.text = text;
+            _descLb.text = desc;
         }
         else if (resAbility.loaderType == Res.LoaderType.kTurnSkillLoader)
         {
