@@ -289,9 +289,9 @@ public class CharacterInfoCostumeListUi : MonoBehaviour
             // 수집으로 구매해야할 경우
             if (_canBuy && _needAllroundPiece)
             {
-                 DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOkCancel, confirmMsgId, (temp, closeData) =>
+                 DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOkCancel, confirmMsgId, (result, closeData) =>
                  {
-                     if (temp == BtResultType.kCancel)
+                     if (result == BtResultType.kCancel)
                      {
                          return;
                      }
@@ -340,10 +340,10 @@ public class CharacterInfoCostumeListUi : MonoBehaviour
     void ConfirmEquip()
     {
         Res.Costume resData = DontDestroySingleton<ResourceMgr>.Instance.costumeLoader.GetData(_costumeId);
-        string text = string.Format(ResourceMgr.GetCapt("costume_buy_complete"), ResourceMgr.GetCapt(resData._nameCaptId));
+        string completeMsg = string.Format(ResourceMgr.GetCapt("costume_buy_complete"), ResourceMgr.GetCapt(resData._nameCaptId));
         DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.MsgPopup, PopupBtType.kOkCancel,
-            new MsgPopupData(text, false, false), (temp, closeData) => {
-                if (temp == BtResultType.kCancel)
+            new MsgPopupData(completeMsg, false, false), (result, closeData) => {
+                if (result == BtResultType.kCancel)
                 {
                     return;
                 }
