@@ -268,9 +268,9 @@ public class CharacterInfoPopup : Popup {
     void PlayTween(int prevValue, int newValue, UILabel statLb) {
         // Only increases are animated; equal or lower values change without a tween.
         if (prevValue < newValue) {
-            var tweenScriptList = statLb.GetComponent<UITweener>();
-            tweenScriptList.ResetToBeginning();
-            tweenScriptList.PlayForward();
+            var tween = statLb.GetComponent<UITweener>();
+            tween.ResetToBeginning();
+            tween.PlayForward();
         }            
     }
 
@@ -279,19 +279,19 @@ public class CharacterInfoPopup : Popup {
     /// the list end hide the cell.
     /// </summary>
     public void OnInitializeItem(GameObject go, int wrapIndex, int realIndex) {
-        var itemHandlerList = go.GetComponent<UIPrefabLoader>();
+        var prefabLoader = go.GetComponent<UIPrefabLoader>();
 
-        if(itemHandlerList._itemList.Count == 0) {
-            itemHandlerList.CreateItem();
+        if(prefabLoader._itemList.Count == 0) {
+            prefabLoader.CreateItem();
         }
 
-        var itemList = itemHandlerList._itemList[0].GetComponent<CharacterInfoAbilityListUi>();
+        var listUi = prefabLoader._itemList[0].GetComponent<CharacterInfoAbilityListUi>();
         int index = Math.Abs(realIndex);
         if (index < _listCount) {
-            itemList.gameObject.SetActive(true);
-            itemList.SetInfo(this, _abilityList[index], _popupData._charId);
+            listUi.gameObject.SetActive(true);
+            listUi.SetInfo(this, _abilityList[index], _popupData._charId);
         } else
-            itemList.gameObject.SetActive(false);
+            listUi.gameObject.SetActive(false);
     }
     
     public void OnSelectListItemUi(int abilityId) {
@@ -312,7 +312,7 @@ public class CharacterInfoPopup : Popup {
     public void OnClickCriPointBt() {
         SoundMgr.PlayClickSound();        
         DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.CriticalEnhancePopup, PopupBtType.kOk, _popupData, 
-            (temp, closeData) => { RefreshUi(false); });
+            (result, closeData) => { RefreshUi(false); });
     }
 
     public void OnClickGradeUpBt() {
@@ -322,8 +322,8 @@ public class CharacterInfoPopup : Popup {
         if (!_infoData._canGradeUp)
             return;
 
-        DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOkCancel, "confirm_grade_up", (temp, closeData) => {
-            if (temp != BtResultType.kOk)
+        DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOkCancel, "confirm_grade_up", (result, closeData) => {
+            if (result != BtResultType.kOk)
                 return;
             // 네트웍 물어볼 필요 없이 그냥 한다 ㅋ
             ProcGradeUp();
@@ -336,7 +336,7 @@ public class CharacterInfoPopup : Popup {
         // grade.
         GradeUpEffectPopupData popupData = new GradeUpEffectPopupData(_popupData._charId, charData._grade);
         DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.GradeUpEffectPopup, PopupBtType.kOk, popupData,            
-            (temp, closeData) => {
+            (result, closeData) => {
                 // The grade is raised only when the effect popup closes, then the UI is redrawn
                 // with the new grade.
                 GameMgr.Instance.gameInfo.teamInfo.GradeUp(charData._charId);                
