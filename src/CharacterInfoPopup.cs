@@ -259,9 +259,9 @@ public class CharacterInfoPopup : Popup {
     }
 
     void UpdateCriticalUi(CharacterData charData) {
-        // _criticalDmg is stored in tenths of a percent of the displayed value: 15 is shown
+        // Each critical damage level is worth kCriticalDmgPercent percent: level 15 is shown
         // through kPercent as 150.
-        _criDmgLb.text = string.Format(ConstHelper.kPercent, charData._criticalDmg * 10);
+        _criDmgLb.text = string.Format(ConstHelper.kPercent, charData._criticalDmg * ConstHelper.kCriticalDmgPercent);
         _criHitLb.text = string.Format(ConstHelper.kPercent, charData._criticalHit);
     }
 
