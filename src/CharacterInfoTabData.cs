@@ -282,7 +282,6 @@ public class CharacterInfoCostumeTabData {
     }
 
     public void RefreshBottomUi(string captId) {
-        bool bTemp = true;
         _descLb.text = ResourceMgr.GetCapt(captId);
         _allroundCosutmeCountLb.text = GameMgr.Instance.gameInfo.invenInfo.GetItemNum(ItemIndex.CostumePiece).ToString();
 
@@ -290,7 +289,7 @@ public class CharacterInfoCostumeTabData {
         bool hasSelCostume = charData.HasCostume(_selectedCostumeId);
         // Equip is enabled only when a costume is selected and the character owns it.
         _equipBt.isEnabled = _selectedCostumeId != ConstHelper.kInvalidValue
-            && hasSelCostume == bTemp;
+            && hasSelCostume == true;
 
         if (charData._equipCostumeId != ConstHelper.kInvalidValue) {
             _equipBtLb.text = ResourceMgr.GetCapt("unequip");
@@ -302,19 +301,19 @@ public class CharacterInfoCostumeTabData {
     }
 
     void OnInitializeItem(GameObject go, int wrapIndex, int realIndex) {
-        var itemHandlerList = go.GetComponent<UIPrefabLoader>();
+        var prefabLoader = go.GetComponent<UIPrefabLoader>();
         
-        if (itemHandlerList._itemList.Count == 0) {
-            itemHandlerList.CreateItem();
-            for (int jj = 0; jj < itemHandlerList._itemList.Count; jj++) {
-                var itemList = itemHandlerList._itemList[jj].GetComponent<CharacterInfoCostumeListUi>();
+        if (prefabLoader._itemList.Count == 0) {
+            prefabLoader.CreateItem();
+            for (int jj = 0; jj < prefabLoader._itemList.Count; jj++) {
+                var itemUi = prefabLoader._itemList[jj].GetComponent<CharacterInfoCostumeListUi>();
                 // Every created cell is kept so selection can be highlighted across all cells, not
                 // just the one being initialised.
-                _allItemUis.Add(itemList);
+                _allItemUis.Add(itemUi);
             }
         }
 
-        var costumeListUi = itemHandlerList._itemList[0].GetComponent<CharacterInfoCostumeListUi>();
+        var costumeListUi = prefabLoader._itemList[0].GetComponent<CharacterInfoCostumeListUi>();
         int index = System.Math.Abs(realIndex);
 
         if (index < _listCount) {
