@@ -159,7 +159,7 @@ public class CharacterInfoAbilityMgrData {
         if (ret == false)
             return;
 
-        // The slot comes from the ability id: with delimiter 1000, id 2005 is type 2 and goes into
+        // The slot comes from the ability id: with delimiter 10000, id 20005 is type 2 and goes into
         // slot index 1.
         int abilityType = abilityId / ConstHelper.kAbilityTypeDelimiter;
         _equipList[abilityType - 1] = abilityId;
