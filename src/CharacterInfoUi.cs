@@ -410,7 +410,7 @@ public class CharacterInfoUi : MonoBehaviour
         // If no fighter is on the field yet, the new hero is spawned there straight away.
         if (DontDestroySingleton<GameMgr>.Instance.characterMgr.IsEmpty())
         {
-            DontDestroySingleton<GameMgr>.Instance.characterMgr.AddCharacter(false, _charId, -1, 1);
+            DontDestroySingleton<GameMgr>.Instance.characterMgr.AddCharacter(false, _charId, ConstHelper.kInvalidValue, 1);
         }
         _owner.Refresh();
     }
