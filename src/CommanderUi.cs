@@ -138,8 +138,8 @@ public class CommanderUi : MainPanelUi {
 		if(itemLoader._itemList.Count == 0) {
 			itemLoader.CreateItem();
 			for(int i=0; i<itemLoader._itemList.Count; i++) {
-				CommanderListUi stageUi = itemLoader._itemList[i].GetComponent<CommanderListUi>();
-				_allItemUis.Add(stageUi);
+				CommanderListUi itemUi = itemLoader._itemList[i].GetComponent<CommanderListUi>();
+				_allItemUis.Add(itemUi);
 			}
 		}
 		CommanderListUi listUi = itemLoader._itemList[0].GetComponent<CommanderListUi>();
