@@ -94,7 +94,7 @@ public class CommanderUi : MainPanelUi {
 	}
 
 	void RefreshActiveAttackUi() {
-		// The slider fill is gauge over max; a gauge of 50 with a max of 100 gives 0.5.
+		// The slider fill is gauge over max; a gauge of 15 with a max of 30 gives 0.5.
 		int gauge = DontDestroySingleton<GameMgr>.Instance.gameInfo.battleInfo.commanderAtkGauge;
 		string elementId = DontDestroySingleton<GameMgr>.Instance.gameInfo.battleInfo.commanderAtkElementId;
 
@@ -108,7 +108,7 @@ public class CommanderUi : MainPanelUi {
 			_activeAttackIconSp.spriteName = element._elementSpName;
 		}
 
-		// Integer division picks the button sprite; with a level step of 25, a gauge of 60 gives
+		// Integer division picks the button sprite; with a level step of 10, a gauge of 25 gives
 		// level 2. The gauge must stay within the sprite table, or the index throws.
 		int gaugeLv = gauge / ConstHelper.kCommanderAtkGaugeLv;
 		_activeAttackBtSp.spriteName = ConstHelper.kCommanderAtkSpNames[gaugeLv];
