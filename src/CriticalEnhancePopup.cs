@@ -53,11 +53,11 @@ public class CriticalEnhancePopup : Popup {
     Res.Character charInfo = DontDestroySingleton<ResourceMgr>.Instance.characterLoader.GetData(_popupData._charId);
     _nameLb.text = ResourceMgr.GetCapt(charInfo._nameCaptId);
 
-    string useCaptKey = ResourceMgr.GetCapt("use");
-    _useCriHitBtLb.text = _useCriDmgBtLb.text = useCaptKey;
+    string useCapt = ResourceMgr.GetCapt("use");
+    _useCriHitBtLb.text = _useCriDmgBtLb.text = useCapt;
 
-    long num = DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.GetItemNum(ItemIndex.CriticalPoint);
-    _currCriPointLb.text = MathFunc.CalcNumber(num);
+    long criPoint = DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.GetItemNum(ItemIndex.CriticalPoint);
+    _currCriPointLb.text = MathFunc.CalcNumber(criPoint);
 
     CharacterData charData = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(_popupData._charId);
     // Index 0 of the button and cost arrays is critical damage and index 1 is critical hit; the
@@ -110,9 +110,9 @@ public class CriticalEnhancePopup : Popup {
   public void OnClickCriDmgBt() {
     SoundMgr.PlayClickSound();
 
-    long num = DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.GetItemNum(ItemIndex.CriticalPoint);
+    long criPoint = DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.GetItemNum(ItemIndex.CriticalPoint);
     // 포인트가 부족하면 리턴.
-    if(num < ConstHelper.kCriticalDmgUsingPoint) {
+    if(criPoint < ConstHelper.kCriticalDmgUsingPoint) {
       return;
     }
 
@@ -134,9 +134,9 @@ public class CriticalEnhancePopup : Popup {
   public void OnClickCriHitBt() {
     SoundMgr.PlayClickSound();
 
-    long num = DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.GetItemNum(ItemIndex.CriticalPoint);
+    long criPoint = DontDestroySingleton<GameMgr>.Instance.gameInfo.invenInfo.GetItemNum(ItemIndex.CriticalPoint);
     // 포인트가 부족하면 리턴.
-    if(num < ConstHelper.kCriticalHitUsingPoint) {
+    if(criPoint < ConstHelper.kCriticalHitUsingPoint) {
       return;
     }
 
