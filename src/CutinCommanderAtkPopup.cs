@@ -35,23 +35,23 @@ public class CutinCommanderAtkPopup : Popup {
       formatMsg = ResourceMgr.GetCapt("commander_matk_effect");
     }
 
-    string num = string.Empty;
+    string content = string.Empty;
 
     // Level 1 always shows 1, while levels 2 and 3 use constants; any other level leaves the label
     // empty.
     switch(_popupData._atkLevel) {
       case 1:
-        num = string.Format(formatMsg, 1);
+        content = string.Format(formatMsg, 1);
         break;
       case 2:
-        num = string.Format(formatMsg, ConstHelper.kCommanderAtkLv2);
+        content = string.Format(formatMsg, ConstHelper.kCommanderAtkLv2);
         break;
       case 3:
-        num = string.Format(formatMsg, ConstHelper.kCommanderAtkLv3);
+        content = string.Format(formatMsg, ConstHelper.kCommanderAtkLv3);
         break;
     }
     
-    _contentLb.text = num;
+    _contentLb.text = content;
   }
   #endregion
 
