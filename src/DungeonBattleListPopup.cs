@@ -78,7 +78,7 @@ public class DungeonBattleListPopup : Popup {
   public void RefreshUi(int slotIdx, int damage) {
     // FindIndex returns -1 for a slot not in the list, which makes the indexer below throw, so
     // attacker slots are expected to be placed ones.
-    int findIdx = _dataList.FindIndex(temp => temp._slotIdx == slotIdx);
+    int findIdx = _dataList.FindIndex(battleData => battleData._slotIdx == slotIdx);
     _dataList[findIdx]._accumAtk += damage;
     _dataList[findIdx]._accumAtkCnt++;
     _totalAccumAtk += damage;
@@ -93,7 +93,7 @@ public class DungeonBattleListPopup : Popup {
         continue;
       }
 
-      DungeonBattleData data = _dataList.Find(temp => temp._slotIdx == itemSlotIdx);
+      DungeonBattleData data = _dataList.Find(battleData => battleData._slotIdx == itemSlotIdx);
       int accumAtk = data._accumAtk;
       float atkPercent = (float)accumAtk / (float)_totalAccumAtk;
 
@@ -144,8 +144,8 @@ public class DungeonBattleListPopup : Popup {
 
   public void OnClickGiveUpBt() {
     DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOkCancel, "confirm_give_up", 
-        (BtResultType temp, object closeData)=> {
-          if(temp == BtResultType.kCancel) {
+        (BtResultType result, object closeData)=> {
+          if(result == BtResultType.kCancel) {
             return;
           }
 
