@@ -95,10 +95,10 @@ public class DungeonBattleListPopup : Popup {
 
       DungeonBattleData data = _dataList.Find(battleData => battleData._slotIdx == itemSlotIdx);
       int accumAtk = data._accumAtk;
-      float atkPercent = (float)accumAtk / (float)_totalAccumAtk;
+      float atkPercent = (float)accumAtk / _totalAccumAtk;
 
       int accumAtkCnt = data._accumAtkCnt;
-      float atkCntPercent = (float)accumAtkCnt / (float)_totalAccumAtkCnt;
+      float atkCntPercent = (float)accumAtkCnt / _totalAccumAtkCnt;
 
       _allItemUis[i].Refresh(itemSlotIdx, accumAtk, atkPercent, accumAtkCnt, atkCntPercent);
     }
@@ -130,7 +130,7 @@ public class DungeonBattleListPopup : Popup {
       listUi.SetInfo(data._slotIdx, data._charId);
       // A row drawn again keeps the damage tallied so far.
       if(_totalAccumAtkCnt > 0) {
-        listUi.Refresh(data._slotIdx, data._accumAtk, (float)data._accumAtk / (float)_totalAccumAtk, data._accumAtkCnt, (float)data._accumAtkCnt / (float)_totalAccumAtkCnt);
+        listUi.Refresh(data._slotIdx, data._accumAtk, (float)data._accumAtk / _totalAccumAtk, data._accumAtkCnt, (float)data._accumAtkCnt / _totalAccumAtkCnt);
       }
     } else {
       listUi.gameObject.SetActive(false);
