@@ -78,9 +78,9 @@ public class DungeonRewardPopup : Popup
 
             // Explore rewards have a single item whose count scales with the grade of the
             // character that went exploring.
-            int Reward = MathFunc.CalcExploreReward(exploreData._rewardItemIndex, exploreData._rewardCount, charData._grade);
+            int rewardCount = MathFunc.CalcExploreReward(exploreData._rewardItemIndex, exploreData._rewardCount, charData._grade);
 
-            rewardCounts.Add(Reward);
+            rewardCounts.Add(rewardCount);
         }
 
         for(int i = 0; i < _rewardSps.Length; i++)
@@ -126,10 +126,10 @@ public class DungeonRewardPopup : Popup
         _okLb.text = ResourceMgr.GetCapt("ok"); // "Ok";
 
         // A valid costume id means costume pieces were granted and turns on the piece row.
-        bool bWasted = _popupData._costumeId != ConstHelper.kInvalidValue;
-        NGUITools.SetActiveSelf(_costumePieceUi, bWasted);
+        bool activeCostumeUi = _popupData._costumeId != ConstHelper.kInvalidValue;
+        NGUITools.SetActiveSelf(_costumePieceUi, activeCostumeUi);
 
-        if(bWasted)
+        if(activeCostumeUi)
         {
             Res.Costume costumeData = DontDestroySingleton<ResourceMgr>.Instance.costumeLoader.GetData(_popupData._costumeId);
             Res.Character charData = DontDestroySingleton<ResourceMgr>.Instance.characterLoader.GetData(costumeData._charId);
@@ -141,13 +141,13 @@ public class DungeonRewardPopup : Popup
                                                  ResourceMgr.GetCapt(charData._nameCaptId));
             _costumePeiceRewardLb.text = string.Format(ConstHelper.kPlusValue, _popupData._costumePieceCount);
 
-            CharacterData charData2 = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(costumeData._charId);
+            CharacterData teamCharData = DontDestroySingleton<GameMgr>.Instance.gameInfo.teamInfo.GetCharacterData(costumeData._charId);
             // The piece total is shown only for an owned character, and it overwrites any _desc
             // text.
-            if(charData2 != null)
+            if(teamCharData != null)
             {
                 NGUITools.SetActiveSelf(_descLb.gameObject, true);
-                _descLb.text = string.Format("{0} : {1}", ResourceMgr.GetCapt("costume_piece_count"), charData2.GetCostumePieceCount(_popupData._costumeId));
+                _descLb.text = string.Format("{0} : {1}", ResourceMgr.GetCapt("costume_piece_count"), teamCharData.GetCostumePieceCount(_popupData._costumeId));
             }
         }
     }
