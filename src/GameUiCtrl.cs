@@ -171,7 +171,7 @@ public class GameUiCtrl : IUiCtrl
                                   // listeners the message is over.
                                   NGUITools.SetActiveSelf(_battleMsgUi.gameObject, !active);
                                   // 이벤트 발생
-                                  GameMgr.Instance.PushEventMsg(new EventMsg(GameEventType.kUpdateEndBattleMsgUiEvt, (long)0, (long)0));
+                                  GameMgr.Instance.PushEventMsg(new EventMsg(GameEventType.kUpdateEndBattleMsgUiEvt, 0, 0));
                               });
         }
     }
