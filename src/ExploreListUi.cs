@@ -117,7 +117,7 @@ public class ExploreListUi : MonoBehaviour
     /// </summary>
     void UpdateProgressUi( int curSec, int tatalSec )
     {
-        _progressBar.value          = ( float )curSec / ( float )tatalSec;
+        _progressBar.value          = ( float )curSec / tatalSec;
 
         int         leftSec         = tatalSec - curSec;
         if( leftSec < 0 )
