@@ -73,7 +73,7 @@ public class DungeonTeamEditPopup : Popup
     private void UpdatePartySlots()
     {
         // Update Selected Frame & Active
-        int teamIdx = 0;
+        int placementCharIdx = 0;
 
         // Four entries, indexed by slot. UpdateSlot also indexes the slot widget arrays and
         // _formationBuffUis with it, so those need at least four entries.
@@ -97,8 +97,8 @@ public class DungeonTeamEditPopup : Popup
 
             if (charId != ConstHelper.kInvalidValue)
             {
-                _simpleTeamArr[teamIdx] = charId;
-                teamIdx++;
+                _simpleTeamArr[placementCharIdx] = charId;
+                placementCharIdx++;
             }
         }
 
@@ -191,17 +191,17 @@ public class DungeonTeamEditPopup : Popup
         // Rows of _itemLowCount characters. The wrap range runs from -(rows-1) to 0. For example,
         // 12 characters give 12/5=2, remainder 2, so minIndex is -2 (3 rows). 10 characters give
         // 2-1=1, so minIndex is -1.
-        int listCount = _listCount / _itemLowCount;
+        int lastRowIdx = _listCount / _itemLowCount;
         int divVal = _listCount % _itemLowCount;
 
         // With an empty list this yields minIndex 1, above maxIndex.
         if ( divVal == 0 )
         {
-            listCount--;
+            lastRowIdx--;
         }
 
         _uiWarp.onInitializeItem = OnInitializeItem;
-        _uiWarp.minIndex = -listCount;
+        _uiWarp.minIndex = -lastRowIdx;
         _uiWarp.SortBasedOnScrollMovement();
         _scrollView.ResetPosition();
     }
