@@ -141,16 +141,16 @@ public class DungeonThreeTeamEditPopup : Popup
         _listCount = _charIdList.Count;
 
         // Same row arithmetic as in the single-team popup: 5 per row, with minIndex = -(rows-1).
-        int listCount = _listCount / _itemLowCount;
+        int lastRowIdx = _listCount / _itemLowCount;
         int divVal = _listCount % _itemLowCount;
 
         if ( divVal == 0 )
         {
-            listCount--;
+            lastRowIdx--;
         }
 
         _uiWarp.onInitializeItem = OnInitializeItem;
-        _uiWarp.minIndex = -listCount;
+        _uiWarp.minIndex = -lastRowIdx;
         _uiWarp.SortBasedOnScrollMovement();
         _scrollView.ResetPosition();
     }
