@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// One team slot in the three-team dungeon editor, identified by its index among the three slots.
+/// One team slot in the three-team dungeon editor, identified by its index across all three teams.
 /// </summary>
 public class DungeonTeamSlotUi : MonoBehaviour {
   public UILabel _charNameLb;
