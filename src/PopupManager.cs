@@ -453,8 +453,7 @@ public class PopupManager : DontDestroySingleton<PopupManager>
     public void ForceHidePopup(int popupIdx)
     {
         Popup popup;
-        bool ret = _popupIdxTable.TryGetValue(popupIdx, out popup);
-        if (ret)
+        if (_popupIdxTable.TryGetValue(popupIdx, out popup))
         {
             popup.Hide();
         }
@@ -523,8 +522,7 @@ public class PopupManager : DontDestroySingleton<PopupManager>
         }
         
         Popup targetPopup;
-        bool ret = _popupIdxTable.TryGetValue(popupIdx, out targetPopup);
-        if (ret)
+        if (_popupIdxTable.TryGetValue(popupIdx, out targetPopup))
         {
             _popupIdxTable.Remove(popupIdx);
             if (targetPopup.CloseFinishCb != null)
