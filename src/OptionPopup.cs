@@ -218,8 +218,8 @@ public class OptionPopup : Popup
 	public void OnClickCloudSaveBt() {
 		string msg = ResourceMgr.GetCapt ("cloud_save_msg");
 		MsgPopupData popupData = new MsgPopupData (msg, false, false);
-		DontDestroySingleton<PopupManager>.Instance.ShowPopup( PopupType.MsgPopup, PopupBtType.kOkCancel, popupData, (temp, closeData) => {
-			if (temp == BtResultType.kCancel) {
+		DontDestroySingleton<PopupManager>.Instance.ShowPopup( PopupType.MsgPopup, PopupBtType.kOkCancel, popupData, (result, closeData) => {
+			if (result == BtResultType.kCancel) {
 				//do nothing
 				return;
 			} else {
@@ -232,15 +232,15 @@ public class OptionPopup : Popup
 	public void OnClickCloudLoadBt() {
 		string msg = ResourceMgr.GetCapt ("cloud_load_msg");
 		MsgPopupData popupData = new MsgPopupData (msg, false, false);
-		DontDestroySingleton<PopupManager>.Instance.ShowPopup( PopupType.MsgPopup, PopupBtType.kOkCancel, popupData, (temp, closeData) => {
-			if (temp == BtResultType.kCancel) {
+		DontDestroySingleton<PopupManager>.Instance.ShowPopup( PopupType.MsgPopup, PopupBtType.kOkCancel, popupData, (result, closeData) => {
+			if (result == BtResultType.kCancel) {
 				//do nothing
 				return;
 			} else {
 				DontDestroySingleton<GameMgr>.Instance.gameServiceCtrl.LoadDataFromPlatform (
 					(success) => {
 						if (success) {
-							DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup (PopupBtType.kOk, "cloud_load_success", (temp1, closeData1) => {
+							DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup (PopupBtType.kOk, "cloud_load_success", (msgResult, msgCloseData) => {
 								// A successful load reloads the game scene, but only after the
 								// player dismisses the success message.
 								DontDestroySingleton<GameMgr>.Instance.MoveGameScene (ConstHelper.kInvalidValue);
