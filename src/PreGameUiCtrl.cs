@@ -53,9 +53,7 @@ public class PreGameUiCtrl : IUiCtrl
 
     private void HandleEventType(EventMsg evtMsg)
     {
-        var type = evtMsg._evtType;
-
-        switch (type)
+        switch (evtMsg._evtType)
         {
             case GameEventType.kUpdateWaitUiEvt:
                 break;

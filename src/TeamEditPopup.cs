@@ -184,9 +184,7 @@ public class TeamEditPopup : Popup
 
     private void HandleEventType(EventMsg evtMsg)
     {
-        var type = evtMsg._evtType;
-
-        switch (type)
+        switch (evtMsg._evtType)
         {
             case GameEventType.kClickCharacterInfoUiEvt:
                 {
