@@ -624,7 +624,7 @@ public class Character : MonoBehaviour
         bool bCritical = false;
         int damage = CommonUtil.CalcDamage(this, targetChar, myMask, victimMask, false, true);
 
-        // Example: criticalHit 5 with kCriticalHitPercent 10 gives 50, so a roll of 0 to 100 below
+        // Example: criticalHit 50 with kCriticalHitPercent 1 gives 50, so a roll of 0 to 100 below
         // 50 crits.
         int criticalHit = _criticalHit * ConstHelper.kCriticalHitPercent;
         if (criticalHit > 0)

@@ -289,7 +289,7 @@ public class CharacterInfoCostumeTabData {
         bool hasSelCostume = charData.HasCostume(_selectedCostumeId);
         // Equip is enabled only when a costume is selected and the character owns it.
         _equipBt.isEnabled = _selectedCostumeId != ConstHelper.kInvalidValue
-            && hasSelCostume == true;
+            && hasSelCostume;
 
         if (charData._equipCostumeId != ConstHelper.kInvalidValue) {
             _equipBtLb.text = ResourceMgr.GetCapt("unequip");

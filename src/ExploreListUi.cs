@@ -151,9 +151,9 @@ public class ExploreListUi : MonoBehaviour
         
         if( _charId == ConstHelper.kInvalidValue )
         {
-            DontDestroySingleton<PopupManager>.Instance.ShowPopup( PopupType.ExploreSelectCharacterPopup, PopupBtType.kOk, null, ( temp, closeData ) =>
+            DontDestroySingleton<PopupManager>.Instance.ShowPopup( PopupType.ExploreSelectCharacterPopup, PopupBtType.kOk, null, ( result, closeData ) =>
             {
-                if( temp == BtResultType.kOk )
+                if( result == BtResultType.kOk )
                 {
                     // The popup's close data is expected to be the chosen character id as a boxed
                     // int.

@@ -17,7 +17,7 @@ public class GameServiceCtrl : IStoreListener
 
 	bool _isInitICloud = false;
 
-	 // A Store Controller to initiate purchases from the Unity games_service.
+	 // A Store Controller to initiate purchases from Unity Purchasing.
     IStoreController _store;
     // A extension provider needed to call operation-specific functions from platform stores
     IExtensionProvider _extensions;

@@ -98,9 +98,9 @@ public class GameUiCtrl : IUiCtrl
         {
             // Only opens when no popup is up, so Escape first closes popups and only then asks to
             // exit.
-            PopupManager.Instance.ShowMsgPopup(PopupBtType.kOkCancel, "confirm_exit", (BtResultType temp, object closeData) => 
+            PopupManager.Instance.ShowMsgPopup(PopupBtType.kOkCancel, "confirm_exit", (BtResultType result, object closeData) => 
                                                        {
-                                                            if (temp == BtResultType.kOk)
+                                                            if (result == BtResultType.kOk)
                                                                 CommonUtil.Exit();
                                                        });
         }

@@ -54,7 +54,7 @@ public class LoginPageUi : PregamePageUi
         // 공용 점검중인지 체크
         if(DontDestroySingleton<GameMgr>.Instance.remoteCtrl.AppClosed == true)
         {
-            DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOk, "app_closed", delegate (BtResultType temp, object closeData)
+            DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOk, "app_closed", delegate (BtResultType result, object closeData)
             {
                 CommonUtil.Exit();
                 return;
@@ -116,7 +116,7 @@ public class LoginPageUi : PregamePageUi
 
     private void ShowVersionMsgAndExit()
     {
-        DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOk, "version_failed", delegate (BtResultType temp, object closeData)
+        DontDestroySingleton<PopupManager>.Instance.ShowMsgPopup(PopupBtType.kOk, "version_failed", delegate (BtResultType result, object closeData)
         {
             CommonUtil.Exit();
             return;
@@ -179,9 +179,9 @@ public class LoginPageUi : PregamePageUi
         caption = "guestlogin_warning";
         MsgPopupData data = new MsgPopupData(ResourceMgr.GetCapt(caption), false, false);
 
-        DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.MsgPopup, PopupBtType.kOkCancel, data, delegate (BtResultType tempW, object closeDataW)
+        DontDestroySingleton<PopupManager>.Instance.ShowPopup(PopupType.MsgPopup, PopupBtType.kOkCancel, data, delegate (BtResultType result, object closeData)
         {
-            if (tempW == BtResultType.kCancel)
+            if (result == BtResultType.kCancel)
             {
                 return;
             }
